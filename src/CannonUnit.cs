@@ -1,0 +1,43 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+
+public class CannonUnit: GameUnit {
+	
+	/// <summary>
+	/// Starts a coroutine so the bullet launches after a delay without blocking the caller.
+	/// </summary>
+	protected override void AttackAction(){
+		this.StartCoroutine(WaitAction());
+	}
+	
+	
+	public override bool IsFarAttack()
+	{
+		return true;
+	}
+	
+	private void LaunchBullet(GameUnit targPars,Vector3 launchPoint1,bool isCosmetic){
+		string prefilepath="Prefabs/ammunition/Bullet";
+		GameObject beam =  Resources.Load(prefilepath,  typeof(GameObject)) as GameObject;
+		Quaternion quat = new Quaternion (0.0f, 0.0f, 0.0f, 0.0f);
+		
+		float targetLP=targPars.transform.position.x-this.transform.position.x; 
+        // The x offset is mirrored for teams other than 0, y is kept and z is zeroed.
+        var vector=new Vector3(team==0?arrowOffset.x:-arrowOffset.x,arrowOffset.y,0);	
+        var arrowStartPoint=launchPoint1+vector;	
+		GameObject weapon = (GameObject)GameObject.Instantiate(beam, arrowStartPoint ,quat, GameManager.Instance.Weapons.transform);
+		CannonBullet missile = weapon.GetComponent<CannonBullet>();
+		missile.attPars=this;
+		missile.targPars=targPars;
+	}
+	
+	public   IEnumerator WaitAction ()
+	{
+		// The 0.6 second delay comes first; the target is read only after it, so a target change
+		// in between redirects the bullet.
+		yield return new WaitForSeconds(0.6f);
+		LaunchBullet(target,this.transform.position,false);
+	}
+}

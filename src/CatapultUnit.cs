@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+
+public class CatapultUnit: GameUnit {
+	
+	/// <summary>
+	/// Starts a coroutine so the stone launches after a delay without blocking the caller.
+	/// </summary>
+	protected override void AttackAction(){
+		this.StartCoroutine(WaitAction());
+	}
+	
+	public override bool IsFarAttack()
+	{
+		return true;
+	}
+	
+	private void LaunchBullet(GameUnit targPars,Vector3 launchPoint1,bool isCosmetic){
+		string prefilepath="Prefabs/ammunition/Stone";
+		GameObject beam =  Resources.Load(prefilepath,  typeof(GameObject)) as GameObject;
+		Quaternion quat = new Quaternion (0.0f, 0.0f, 0.0f, 0.0f);
+		// The x offset is mirrored for teams other than 0, y is kept and z is zeroed.
+		var vector=new Vector3(team==0?arrowOffset.x:-arrowOffset.x,arrowOffset.y,0);	
+        var arrowStartPoint=launchPoint1+vector;	
+		GameObject weapon = (GameObject)GameObject.Instantiate(beam, arrowStartPoint ,quat, GameManager.Instance.Weapons.transform);
+		CatapultPars missile = weapon.GetComponent<CatapultPars>();
+		missile.attPars=this;
+		missile.targPars=targPars;
+	}
+	
+	public   IEnumerator WaitAction ()
+	{
+		// The target is read after the 0.9 second wait, so the stone goes to whatever the target
+		// is by then.
+		yield return new WaitForSeconds(0.9f);
+		LaunchBullet(target,this.transform.position,false);
+	}
+}
