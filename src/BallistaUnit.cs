@@ -24,7 +24,7 @@ public class BallistaUnit: GameUnit {
         var vector=new Vector3(team==0?arrowOffset.x:-arrowOffset.x,arrowOffset.y,0);	
         var arrowStartPoint=launchPoint1+vector;	
 		GameObject weapon = (GameObject)GameObject.Instantiate(beam, arrowStartPoint ,quat, GameManager.Instance.Weapons.transform);
-		BallistaPars missile = weapon.GetComponent<BallistaPars>();
+		FireBall missile = weapon.GetComponent<FireBall>();
 		missile.attPars=this;
 		missile.targPars=targPars;
 	}

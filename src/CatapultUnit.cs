@@ -25,7 +25,7 @@ public class CatapultUnit: GameUnit {
 		var vector=new Vector3(team==0?arrowOffset.x:-arrowOffset.x,arrowOffset.y,0);	
         var arrowStartPoint=launchPoint1+vector;	
 		GameObject weapon = (GameObject)GameObject.Instantiate(beam, arrowStartPoint ,quat, GameManager.Instance.Weapons.transform);
-		CatapultPars missile = weapon.GetComponent<CatapultPars>();
+		FireBall missile = weapon.GetComponent<FireBall>();
 		missile.attPars=this;
 		missile.targPars=targPars;
 	}

@@ -34,7 +34,7 @@ public class CrossbowUnit: GameUnit {
         var vector=new Vector3(team==0?arrowOffset.x:-arrowOffset.x,arrowOffset.y,0);	
         var arrowStartPoint=launchPoint1+vector;	
 		GameObject weapon = (GameObject)GameObject.Instantiate(beam, arrowStartPoint ,quat, GameManager.Instance.Weapons.transform);
-		CrossbowPars missile = weapon.GetComponent<CrossbowPars>();
+		FireBall missile = weapon.GetComponent<FireBall>();
 		missile.attPars=this;
 		missile.targPars=targPars;
 	}

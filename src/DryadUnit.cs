@@ -34,7 +34,7 @@ public class DryadUnit : GameUnit{
             if (target.isSpeedDown)
             {
                 target.isSpeedDown = false;
-                Speed += 1;
+                target.Speed += 1;
                 target.SpeedDownTime = 0;
             }
             target.isSpeedDown = true;

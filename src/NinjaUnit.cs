@@ -28,7 +28,7 @@ public class NinjaUnit : GameUnit
         var quaternion = new Quaternion(0, 0, 0, 0);
         var launchPoint = launchPoint1 + arrowOffset;
         var GO = Instantiate(o, launchPoint, quaternion, GameManager.Instance.Weapons.transform);
-        var npars = GO.GetComponent<NinjaPars>();
+        var npars = GO.GetComponent<FireBall>();
         npars.attPars = this;
         npars.targPars = targPars;
     }

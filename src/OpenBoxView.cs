@@ -85,7 +85,7 @@ public class OpenBoxView : MonoBehaviour {
 
     void OnDisable() {
         if (GameManager.Instance.isNewPlayer) {
-            MonoSingletion<GuideManager>.Instance.Init("Battle2Progress4");
+            UnitySingleton<GuideManager>.Instance.Init("Battle2Progress4");
         }
     }
 

@@ -50,6 +50,9 @@ public class Team : MonoBehaviour
         ResetAttackers();
         ResetTargets();
         RebuildTargetsKD();
+        // 开战: 每个单位取最近的目标 (targetsKD 为空时 RebuildTargetsKD 已结束战斗)
+        if (targetsKD != null)
+            FindTargets();
     }
     
     /// <summary>

@@ -210,6 +210,116 @@ public class TerrainGrid : MonoBehaviour
         go_Grids[gridID].GetComponent<MeshFilter>().mesh = CreateMesh();
     }
 
+    /// <summary>
+    /// 放置或移除单位. pos is a cell of the whole board (GameManager.WorldToMap): columns below 60
+    /// are grid 0 (red), the rest grid 1 (blue, local x = x - 60). Returns -1 when rejected (off
+    /// the grid, or another unit in the footprint); 0 when the footprint was free and is now
+    /// claimed by unitID (shiftXY = pos); unitID when the cell belongs to a unit of the same kind,
+    /// which is then removed (shiftXY = that unit's centre, the key GameManager.MapUnits has it
+    /// under). shiftXY is in board cells.
+    /// </summary>
+    public int UpdateGridMesh(Vector2 pos, int unitID, out Vector2 shiftXY)
+    {
+        shiftXY = pos;
+        int gridID = pos.x < 60 ? 0 : 1;
+        Vector2 point = new Vector2(gridID == 0 ? pos.x : pos.x - 60, pos.y);
+        int result = CheckCellsIsUsed(gridID, point, unitID);
+        List<Vector2> centerCell = gridID == 0 ? centerCellRed : centerCellBlue;
+
+        if (result == 0)
+        {
+            // 占用: 中心记入列表，格子显示为第二种材质
+            SetCells(gridID, point, unitID, unitID);
+            centerCell.Add(point);
+            UpdateSubMeshes(gridID);
+            return 0;
+        }
+
+        if (result == unitID && CellsUsed[gridID][(int)point.x + xSize * (int)point.y] == unitID)
+        {
+            // 同种单位再点一次: 找到占着这个格子的单位中心，释放它的格子
+            for (int i = 0; i < centerCell.Count; i++)
+            {
+                Vector2 center = centerCell[i];
+                if (CellsUsed[gridID][(int)center.x + xSize * (int)center.y] == unitID && IsInFootprint(center, point, unitID))
+                {
+                    SetCells(gridID, center, unitID, 0);
+                    centerCell.RemoveAt(i);
+                    UpdateSubMeshes(gridID);
+                    shiftXY = new Vector2(gridID == 0 ? center.x : center.x + 60, center.y);
+                    return unitID;
+                }
+            }
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// True when the footprint of unitID at pos (board cell) is not free: off the grid or
+    /// touching a placed unit. shiftXY is pos.
+    /// </summary>
+    public bool IsCellsUsed(Vector2 pos, int unitID, out Vector2 shiftXY)
+    {
+        shiftXY = pos;
+        int gridID = pos.x < 60 ? 0 : 1;
+        Vector2 point = new Vector2(gridID == 0 ? pos.x : pos.x - 60, pos.y);
+        return CheckCellsIsUsed(gridID, point, unitID) != 0;
+    }
+
+    /// <summary>
+    /// Writes value into every cell of the footprint centred at point, with the offsets of
+    /// CheckCellsIsUsed and ClearCellsUsed.
+    /// </summary>
+    void SetCells(int gridID, Vector2 point, int unitID, int value)
+    {
+        int modelSizeX = UnitySingleton<GameManager>.Instance.UnitInfoMap[unitID].ModelSizeX;
+        int modelSizeY = UnitySingleton<GameManager>.Instance.UnitInfoMap[unitID].ModelSizeY;
+        for (int i = 0; i < modelSizeX; i++)
+        {
+            for (int j = 0; j < modelSizeY; j++)
+            {
+                CellsUsed[gridID][(int)point.x - i + modelSizeX / 2 - (modelSizeX % 2 == 0 ? 1 : 0) + xSize * ((int)point.y - j + modelSizeY / 2)] = value;
+            }
+        }
+    }
+
+    bool IsInFootprint(Vector2 center, Vector2 point, int unitID)
+    {
+        int modelSizeX = UnitySingleton<GameManager>.Instance.UnitInfoMap[unitID].ModelSizeX;
+        int modelSizeY = UnitySingleton<GameManager>.Instance.UnitInfoMap[unitID].ModelSizeY;
+        int maxX = (int)center.x + modelSizeX / 2 - (modelSizeX % 2 == 0 ? 1 : 0);
+        int maxY = (int)center.y + modelSizeY / 2;
+        return point.x <= maxX && point.x > maxX - modelSizeX && point.y <= maxY && point.y > maxY - modelSizeY;
+    }
+
+    /// <summary>
+    /// Free cells go to the first submesh (first material), claimed cells to the second. Map row
+    /// y is mesh row ySize - 1 - y, because the map counts rows from world z 16 down and the mesh
+    /// from z -16 up.
+    /// </summary>
+    void UpdateSubMeshes(int gridID)
+    {
+        List<int> free = new List<int>();
+        List<int> used = new List<int>();
+        for (int y = 0; y < ySize; y++)
+        {
+            for (int x = 0; x < xSize; x++)
+            {
+                int vi = (ySize - 1 - y) * (xSize + 1) + x;
+                List<int> list = CellsUsed[gridID][x + xSize * y] != 0 ? used : free;
+                list.Add(vi);
+                list.Add(vi + xSize + 1);
+                list.Add(vi + 1);
+                list.Add(vi + 1);
+                list.Add(vi + xSize + 1);
+                list.Add(vi + xSize + 2);
+            }
+        }
+        Mesh mesh = go_Grids[gridID].GetComponent<MeshFilter>().mesh;
+        mesh.SetTriangles(free.ToArray(), 0);
+        mesh.SetTriangles(used.ToArray(), 1);
+    }
+
     public void HideOrShowGirds(bool show) 
     {
         for (int i = 0; i < 2; i++)

@@ -1,6 +1,4 @@
-using Pathfinding.Serialization.JsonFx;
 using System.Collections.Generic;
-using Pathfinding.Voxels;
 using Pathfinding.Util;
 
 namespace Pathfinding {

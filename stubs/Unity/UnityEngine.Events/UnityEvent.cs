@@ -1,0 +1,40 @@
+// Stand-in for Unity's UnityEvent, UnityEvent<T0> and UnityAction: lists of listeners called in order.
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public class UnityEvent
+    {
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call) { listeners.Add(call); }
+
+        public void RemoveListener(UnityAction call) { listeners.RemoveAll(l => l == call); }
+
+        /// <summary>Calls the listeners present when the call began, so they may add or remove listeners.</summary>
+        public void Invoke()
+        {
+            foreach (UnityAction l in listeners.ToArray())
+                l();
+        }
+    }
+
+    public class UnityEvent<T0>
+    {
+        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+
+        public void RemoveListener(UnityAction<T0> call) { listeners.RemoveAll(l => l == call); }
+
+        /// <summary>Calls the listeners present when the call began, so they may add or remove listeners.</summary>
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> l in listeners.ToArray())
+                l(arg0);
+        }
+    }
+}
