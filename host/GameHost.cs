@@ -25,6 +25,7 @@ namespace Host
 
         GameObject mainView;
         bool menuShown;         // ShowGuideView was fired since the menu last became active
+        bool signedIn;          // GameManager.OnUserInit(true) has run (it raises UserInfoEvent)
 
         /// <summary>
         /// Builds the scene for a game that talks to the server at <paramref name="server"/>,
@@ -41,6 +42,7 @@ namespace Host
 
             GameHost host = new GameHost();
             host.mainView = Scene.Build();
+            EventManager.StartListening(EventManager.UserInfoEvent, host.OnSignedIn);
             host.Run(FrameTime);
             return host;
         }
@@ -92,17 +94,23 @@ namespace Host
             Settle();
         }
 
+        /// <summary>
+        /// Runs frames until no work is in flight; when an answer came in meanwhile, one frame
+        /// more, so that what Update draws from it is drawn.
+        /// </summary>
         void Settle()
         {
             Stopwatch clock = Stopwatch.StartNew();
-            while (!EngineLoop.Idle)
+            bool waited = false;
+            while (!EngineLoop.Idle || waited)
             {
                 if (clock.Elapsed > ServerWait)
                 {
                     Console.WriteLine("(still waiting for the server after " + ServerWait.TotalSeconds + " s)");
                     return;
                 }
-                Thread.Sleep(2);
+                waited = !EngineLoop.Idle;
+                if (waited) Thread.Sleep(2);
                 Frame();
             }
         }
@@ -120,6 +128,11 @@ namespace Host
             WatchMenu();
         }
 
+        void OnSignedIn()
+        {
+            signedIn = true;
+        }
+
         /// <summary>
         /// Unity fires MainView.ShowGuideView from the menu's show animation. Here it is fired
         /// once the menu is active and the player has signed in, and again each time the menu
@@ -132,7 +145,7 @@ namespace Host
                 menuShown = false;
                 return;
             }
-            if (menuShown || !NetworkManager.Instance.HasSession()) return;
+            if (menuShown || !signedIn) return;
             menuShown = true;
             mainView.GetComponent<MainView>().ShowGuideView();
         }
@@ -177,7 +190,8 @@ namespace Host
 
         /// <summary>
         /// The things a command may address under <paramref name="name"/>: the components of the
-        /// active object of that name, else the Instance of the singleton class of that name.
+        /// active object of that name and the object itself (a Unity button may call its
+        /// SetActive), else the Instance of the singleton class of that name.
         /// </summary>
         static List<object> Target(string name)
         {
@@ -186,6 +200,7 @@ namespace Host
             if (go != null)
             {
                 targets.AddRange(go.GetComponents<Component>());
+                targets.Add(go);
                 return targets;
             }
             Type type = typeof(GameManager).Assembly.GetType(name);

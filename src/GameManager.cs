@@ -666,7 +666,11 @@ public class GameManager : UnitySingleton<GameManager> {
             // team 0 only.
             if ((!isAllowRedPutUnit && pos.x < 60) ||
                 (!isAllowBluePutUnit && pos.x > 58))
+            {
+                // 不允许放置: 释放刚占用的格子, 否则格子被占却没有单位
+                TerrainGrid.Active.UpdateGridMesh(pos, unitID, out shiftXY);
                 return;
+            }
             
             // UpdateGridMesh returning 0 means the cells were free and have now been claimed, so
             // the unit is spawned on the snapped cell shiftXY. The team comes from the same column
@@ -706,7 +710,11 @@ public class GameManager : UnitySingleton<GameManager> {
         {
             if ((!isAllowRedPutUnit && pos.x < 60) ||
                 (!isAllowBluePutUnit && pos.x > 58))
+            {
+                // 不允许放置: 释放刚占用的格子, 否则格子被占却没有单位
+                TerrainGrid.Active.UpdateGridMesh(pos, unitID, out shiftXY);
                 return;
+            }
             BattleManager.Active.AddUnits(unitID, (pos.x < 60) ? 0 : 1, shiftXY, level);
         }
     }
