@@ -25,7 +25,6 @@ namespace Host
 
         GameObject mainView;
         bool menuShown;         // ShowGuideView was fired since the menu last became active
-        bool signedIn;          // GameManager.OnUserInit(true) has run (it raises UserInfoEvent)
 
         /// <summary>
         /// Builds the scene for a game that talks to the server at <paramref name="server"/>,
@@ -42,7 +41,6 @@ namespace Host
 
             GameHost host = new GameHost();
             host.mainView = Scene.Build();
-            EventManager.StartListening(EventManager.UserInfoEvent, host.OnSignedIn);
             host.Run(FrameTime);
             return host;
         }
@@ -128,15 +126,11 @@ namespace Host
             WatchMenu();
         }
 
-        void OnSignedIn()
-        {
-            signedIn = true;
-        }
-
         /// <summary>
         /// Unity fires MainView.ShowGuideView from the menu's show animation. Here it is fired
-        /// once the menu is active and the player has signed in, and again each time the menu
-        /// becomes active again.
+        /// once the menu is active and no server call is in flight (the sign-in has been answered
+        /// or has failed; a failed one leaves no session, which ShowGuideView treats as retired),
+        /// and again each time the menu becomes active again.
         /// </summary>
         void WatchMenu()
         {
@@ -145,7 +139,7 @@ namespace Host
                 menuShown = false;
                 return;
             }
-            if (menuShown || !signedIn) return;
+            if (menuShown || !EngineLoop.Idle) return;
             menuShown = true;
             mainView.GetComponent<MainView>().ShowGuideView();
         }
@@ -191,7 +185,8 @@ namespace Host
         /// <summary>
         /// The things a command may address under <paramref name="name"/>: the components of the
         /// active object of that name and the object itself (a Unity button may call its
-        /// SetActive), else the Instance of the singleton class of that name.
+        /// SetActive), else a hidden child "parent/name" of an active object (the object only), else
+        /// the Instance of the singleton class of that name.
         /// </summary>
         static List<object> Target(string name)
         {
@@ -201,6 +196,16 @@ namespace Host
             {
                 targets.AddRange(go.GetComponents<Component>());
                 targets.Add(go);
+                return targets;
+            }
+            // a hidden child of an active object: a Unity button there may still call its SetActive
+            // (the chest view's "next" button hides and shows it again)
+            int slash = name.LastIndexOf('/');
+            GameObject parent = slash > 0 ? FindObject(name.Substring(0, slash)) : null;
+            Transform hidden = parent == null ? null : parent.transform.Find(name.Substring(slash + 1));
+            if (hidden != null)
+            {
+                targets.Add(hidden.gameObject);
                 return targets;
             }
             Type type = typeof(GameManager).Assembly.GetType(name);

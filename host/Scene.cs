@@ -160,6 +160,7 @@ namespace Host
                 Type unitClass;
                 if (!UnitClasses.TryGetValue(type, out unitClass)) unitClass = typeof(GameUnit);
                 GameObject unit = Root(type.ToString(), unitClass, typeof(Animator));
+                if (unitClass == typeof(RecBloodUnit)) unit.GetComponent<RecBloodUnit>().RecBloodValue = 5;
                 Child(unit.transform, "body");
                 Resources.Register("Prefabs/Units/" + type, unit);
             }

@@ -205,9 +205,10 @@ public class BarracksView : MonoBehaviour {
     public void OnTakeOffEquipment(int index) {
         // index is the slot in the 4-slot wear array, which is equal to the equipment type. Only
         // the item's flags are cleared; the wear map is rebuilt from ownedEquipmentList in
-        // UnitPutOnEquipment.
+        // UnitPutOnEquipment. The server is told, as DropMe does, or the next sign-in puts it back on.
         PlayerInfo.Instance.UnitsWearMaps[(UnitType)_theNowSoldierID][index].isWearing = false;
         PlayerInfo.Instance.UnitsWearMaps[(UnitType)_theNowSoldierID][index].wearUnit = UnitType.Invalid;
+        Singleton<NetworkManager>.Instance.UpgradeSoldier(_theNowSoldierID);
         ShowWoreEquipment();
     }
     #endregion

@@ -80,12 +80,12 @@ public class Equipment
         // must stay below 20 or the table lookups overflow.
         while (exp > Convert.ToInt32(EquipmentValue.StarLvExpValue[this.StarLv - 1] * EquipmentValue.LvExpValue[lv]))
         {
-            lv++;
-            // Divide out the old level factor and apply the new one: at lv 2, health 10 / 1.0 *
-            // 1.1 = 11.
+            // Divide out the old level factor and apply the new one (level n has LvAValue[n - 1]):
+            // from lv 1 to lv 2, health 10 / 1.0 * 1.1 = 11.
             health = health / EquipmentValue.LvAValue[lv - 1] * EquipmentValue.LvAValue[lv];
             attack = attack / EquipmentValue.LvAValue[lv - 1] * EquipmentValue.LvAValue[lv];
             defense = defense / EquipmentValue.LvAValue[lv - 1] * EquipmentValue.LvAValue[lv];
+            lv++;
         }
     }
 
@@ -100,10 +100,10 @@ public class Equipment
         // caller's total, not a sum added here.
         while (this.Exp > Convert.ToInt32(EquipmentValue.StarLvExpValue[this.StarLv - 1] * EquipmentValue.LvExpValue[this.Lv]))
         {
-            this.Lv++;
             this.Health = this.Health / EquipmentValue.LvAValue[this.Lv - 1] * EquipmentValue.LvAValue[this.Lv];
             this.Attack = this.Attack / EquipmentValue.LvAValue[this.Lv - 1] * EquipmentValue.LvAValue[this.Lv];
             this.Defense = this.Defense / EquipmentValue.LvAValue[this.Lv - 1] * EquipmentValue.LvAValue[this.Lv];
+            this.Lv++;
         }
     }
 

@@ -817,6 +817,7 @@ public class GameManager : UnitySingleton<GameManager> {
         OnlineMap.content = content;
         OnlineMap.money = money;
         OnlineMap.soldierCount = soldierCount;
+        OnlineMaps[0] = OnlineMap; // 玩家的防守地图, ClearOnlineMap(0) 清除它
         NetworkManager.Instance.UploadMap(content,money,soldierCount);
     }
 
@@ -1319,6 +1320,7 @@ public class GameManager : UnitySingleton<GameManager> {
             // rank.
             calculatePlayerRankName();
             PlayerRankStar = calculatePlayerRankStar(PlayerRankName,PlayerCups);
+            LoadMap();
             LoadUnitInfo();
         }
     }

@@ -183,6 +183,7 @@ public class NetworkManager : Singleton<NetworkManager> {
 					onlineMap.money = money;
 					onlineMap.soldierCount = soldierCount;
 					UnitySingleton<GameManager>.Instance.OnlineMap = onlineMap;
+					UnitySingleton<GameManager>.Instance.OnlineMaps[0] = onlineMap;
 				}
                
                 UnitySingleton<GameManager>.Instance.OnUserInit(true);

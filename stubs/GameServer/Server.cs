@@ -46,7 +46,7 @@ namespace GameServer
     {
         public string Session, Name = "Player", Map;
         public int Gold = 500, Diamond = 150, Cups, DefenseWin, DefenseLose, DefenseCups, AttackWin, AttackLose, BoxWin;
-        public int MapMoney, SoldierCount, Likes;
+        public int MapMoney, SoldierCount, Likes, MapStamp;   // MapStamp: order of the last map upload
         public bool Fresh = true;
         public DateTime NextGift = DateTime.UtcNow;
         public List<Item> Items = new List<Item>();
@@ -62,7 +62,7 @@ namespace GameServer
         readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
         readonly Dictionary<string, Player> sessions = new Dictionary<string, Player>();
         readonly Random rnd = new Random();
-        int nextId;
+        int nextId, mapStamps;
         static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         // The client's equipment tables (EquipmentValue), as far as the server makes and levels items.
@@ -147,6 +147,7 @@ namespace GameServer
                     if (call == "map/update")
                     {
                         p.Map = f["map"];
+                        p.MapStamp = ++mapStamps;
                         p.MapMoney = money;
                         p.SoldierCount = count;
                     }
@@ -159,8 +160,9 @@ namespace GameServer
                     p.MapMoney = p.SoldierCount = 0;
                     return a;
                 case "map/fight":
+                    // The nearest cups; among equals the freshest map, so the pick is deterministic.
                     Player o = players.Values.Where(x => x != p && x.Map != null)
-                        .OrderBy(x => Math.Abs(x.Cups - p.Cups)).ThenBy(x => rnd.Next()).FirstOrDefault();
+                        .OrderBy(x => Math.Abs(x.Cups - p.Cups)).ThenByDescending(x => x.MapStamp).FirstOrDefault();
                     if (o == null) return St(2);
                     p.Opponent = o;
                     a["name"] = o.Name;
@@ -322,8 +324,8 @@ namespace GameServer
                     item.Exp = Int(f["exp"]);
                     while (item.Lv < LvExp.Length - 1 && item.Exp > (int)Math.Round(StarExp[item.StarLv - 1] * LvExp[item.Lv]))
                     {
-                        item.Lv++;
                         float k = LvA[item.Lv] / LvA[item.Lv - 1];
+                        item.Lv++;
                         item.Health *= k;
                         item.Attack *= k;
                         item.Defense *= k;

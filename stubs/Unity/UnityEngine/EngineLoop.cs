@@ -105,8 +105,9 @@ namespace UnityEngine
         /// <summary>Destroys every scene object at once, forgets registered resources, clears queues and timers, time 0.</summary>
         public static void Reset()
         {
-            foreach (var go in GameObject.scene.ToArray())
-                if (!go.destroyed && (go.transform.parent == null || !go.transform.parent.gameObject.inScene))
+            // OnDisable/OnDestroy may create objects (a singleton's Instance): sweep until none is left
+            for (var roots = Roots(); roots.Length > 0; roots = Roots())
+                foreach (var go in roots)
                     DestroyNow(go);
             Resources.Forget();
             coroutines.Clear();
@@ -119,6 +120,11 @@ namespace UnityEngine
             Input.SetTouches();
             Input.SetMouse(Vector3.zero, false);
             Input.EndFrame();
+        }
+
+        static GameObject[] Roots()
+        {
+            return GameObject.scene.Where(go => !go.destroyed && (go.transform.parent == null || !go.transform.parent.gameObject.inScene)).ToArray();
         }
 
         static void DestroyNow(Object o)

@@ -1,0 +1,200 @@
+using System;
+using Host;
+using Xunit;
+
+namespace Tests
+{
+    public class RulesAndServerTests
+    {
+        const string Map = "{\"mapID\":1,\"map\":[{\"x\":70,\"y\":10,\"id\":2,\"level\":0}]}";
+
+        static void SignedInRank(int cups, RankName name, int star)
+        {
+            GameManager gm = GameManager.Instance;
+            gm.PlayerCups = cups;
+            gm.OnUserInit(true);
+            Assert.Equal((name, star), (gm.PlayerRankName, gm.PlayerRankStar));
+            // the battlefield scene and its sky follow the rank
+            Assert.Equal((int)name + 1, gm.MapID);
+            Assert.Same(gm.skyboxList[(int)name], UnityEngine.RenderSettings.skybox);
+        }
+
+        [Fact]
+        public void RankNameChangesAtEachCupThreshold()
+        {
+            Game.Start();
+            SignedInRank(150, RankName.Bronze, 5);
+            SignedInRank(151, RankName.Silver, 1);
+            SignedInRank(480, RankName.Silver, 5);
+            SignedInRank(481, RankName.Gold, 1);
+            SignedInRank(1000, RankName.Gold, 5);
+            SignedInRank(1001, RankName.Platnum, 1);
+            SignedInRank(1801, RankName.Diamond, 1);
+            SignedInRank(2500, RankName.Diamond, 5);
+            SignedInRank(2501, RankName.Challenger, 1);
+        }
+
+        [Fact]
+        public void RankStarRoundsUpFromTheFloorAndStopsAtFive()
+        {
+            Game.Start();
+            SignedInRank(0, RankName.Bronze, 1);
+            SignedInRank(31, RankName.Bronze, 2);
+            SignedInRank(300, RankName.Silver, 3);
+            SignedInRank(5000, RankName.Challenger, 5);
+            Assert.Equal(1, GameManager.Instance.calculatePlayerRankStar(RankName.Silver, 150));
+        }
+
+        [Fact]
+        public void FedExperienceDependsOnTheStarGap()
+        {
+            Equipment item = new Equipment { StarLv = 4, Lv = 5, Exp = 100, Health = 1 };
+            int[] gained = new int[7];
+            for (int star = 1; star <= 7; star++)
+            {
+                int exp, lv;
+                float health, attack, defense;
+                item.preExpUp(new Equipment { StarLv = star, Exp = 20 }, out exp, out lv, out health, out attack, out defense);
+                gained[star - 1] = exp - 100;
+                Assert.Equal((5, 1f), (lv, health));
+            }
+            Assert.Equal(new[] { 10, 13, 16, 20, 24, 28, 40 }, gained);
+        }
+
+        [Fact]
+        public void LevelUpScalesStatsAndEquipLvUpWritesThePreview()
+        {
+            Equipment item = new Equipment { StarLv = 1, Lv = 1, Exp = 10, Health = 10, Attack = 2, Defense = 30 };
+            int exp, lv;
+            float health, attack, defense;
+            item.preExpUp(new Equipment { StarLv = 1, Exp = 30 }, out exp, out lv, out health, out attack, out defense);
+            Assert.Equal((40, 3), (exp, lv));
+            Assert.Equal(12f, health, 3);
+            Assert.Equal(2.4f, attack, 3);
+            Assert.Equal(36f, defense, 3);
+            Assert.Equal((10, 1, 10f), (item.Exp, item.Lv, item.Health));
+
+            item.EquipLvUp(exp);
+            Assert.Equal((exp, lv, health, attack, defense), (item.Exp, item.Lv, item.Health, item.Attack, item.Defense));
+        }
+
+        [Fact]
+        public void SignInFillsTheNewPlayerAndAgainTheReturningOne()
+        {
+            GameHost game = Game.Start();
+            GameManager gm = GameManager.Instance;
+            Assert.Equal((500, 150, true), (gm.PlayerGolds, gm.PlayerDiamonds, gm.isNewPlayer));
+            BoxInfo box = Assert.Single(PlayerInfo.Instance.getBoxList);
+            Assert.Equal((true, 0), (box.isUnlock, box.CountDown));
+
+            gm.PlayerRankName = RankName.Gold;
+            gm.PlayerRankStar = 4;
+            NetworkManager.Instance.UserInit();
+            game.Execute("wait");
+            Assert.False(gm.isNewPlayer);
+            box = Assert.Single(PlayerInfo.Instance.getBoxList);
+            Assert.Equal((true, 30), (box.isUnlock, box.CountDown));
+            Assert.True((DateTime.UtcNow - box.UnlcokTime).TotalMinutes >= 30);
+            Assert.Equal((RankName.Bronze, 1), (gm.PlayerRankName, gm.PlayerRankStar));
+        }
+
+        [Fact]
+        public void BuyBoxSpendsDiamondsForNewEquipmentTheServerKeeps()
+        {
+            GameHost game = Game.Start();
+            NetworkManager.Instance.BuyBox(0);
+            game.Execute("wait");
+            Assert.Equal(50, GameManager.Instance.PlayerDiamonds);
+            Assert.Equal(2, PlayerInfo.Instance.boxGetEquipmentList.Count);
+            Assert.All(PlayerInfo.Instance.boxGetEquipmentList, e => Assert.True(e.Id > 0 && e.StarLv >= 1 && e.Exp > 0));
+
+            NetworkManager.Instance.UserInit();
+            game.Execute("wait");
+            Assert.Equal(2, PlayerInfo.Instance.ownedEquipmentList.Count);
+        }
+
+        [Fact]
+        public void BuyGoldTradesDiamondsForGold()
+        {
+            GameHost game = Game.Start();
+            NetworkManager.Instance.BuyGold(0);
+            game.Execute("wait");
+            Assert.Equal((1500, 70), (GameManager.Instance.PlayerGolds, GameManager.Instance.PlayerDiamonds));
+        }
+
+        [Fact]
+        public void AppStorePurchaseAnswersUnpaidAndDiamondsStay()
+        {
+            GameHost game = Game.Start();
+            NetworkManager.Instance.BuyProduct("100diamonds");
+            game.Execute("wait");
+            Assert.Equal(150, GameManager.Instance.PlayerDiamonds);
+        }
+
+        [Fact]
+        public void BuyBoxBeyondTheDiamondsIsRefusedAndChangesNothing()
+        {
+            GameHost game = Game.Start();
+            NetworkManager.Instance.BuyBox(2);
+            game.Execute("wait");
+            Assert.Equal(150, GameManager.Instance.PlayerDiamonds);
+            Assert.Empty(PlayerInfo.Instance.boxGetEquipmentList);
+            NetworkManager.Instance.UserInit();
+            game.Execute("wait");
+            Assert.Equal(150, GameManager.Instance.PlayerDiamonds);
+            Assert.Empty(PlayerInfo.Instance.ownedEquipmentList);
+        }
+
+        static string UploadDefence()
+        {
+            string device = "t-net-defender-" + Guid.NewGuid().ToString("N");
+            GameHost defender = GameHost.Build(Game.ServerUrl, device, 1280, 720);
+            NetworkManager.Instance.UploadMap(Map, 300, 1);
+            defender.Execute("wait");
+            return device;
+        }
+
+        static GameHost FightTheNewestMap()
+        {
+            GameHost attacker = Game.Start();
+            NetworkManager.Instance.Fight();
+            attacker.Execute("wait");
+            OnlineFightMap fight = GameManager.Instance.fightMap;
+            Assert.Equal((Map, 300, 1, "Player", 0), (fight.content, fight.money, fight.soldierCount, fight.OtherName, fight.OtherCups));
+            return attacker;
+        }
+
+        [Fact]
+        public void FightWonGivesCupsPrizeAndChestAndCountsTheDefendersLoss()
+        {
+            string defender = UploadDefence();
+            GameHost attacker = FightTheNewestMap();
+            NetworkManager.Instance.OnlineWin(30);
+            attacker.Execute("wait");
+            GameManager gm = GameManager.Instance;
+            Assert.Equal((23, 110, 1, 1), (gm.PlayerCups, gm.PlayerPrize, gm.PlayerBoxWin, gm.PlayerAttackWin));
+            Assert.Equal(2, PlayerInfo.Instance.getBoxList.Count);
+            Assert.False(PlayerInfo.Instance.getBoxList[1].isUnlock);
+
+            GameHost.Build(Game.ServerUrl, defender, 1280, 720);
+            gm = GameManager.Instance;
+            Assert.Equal((0, 1, 0), (gm.PlayerCups, gm.PlayerDefenseLose, gm.PlayerDefenseWin));
+        }
+
+        [Fact]
+        public void FightLostGivesTheDefenderCupsAndKeepsItsMap()
+        {
+            string defender = UploadDefence();
+            GameHost attacker = FightTheNewestMap();
+            NetworkManager.Instance.OnlineLose(30);
+            attacker.Execute("wait");
+            GameManager gm = GameManager.Instance;
+            Assert.Equal((0, 10, 1), (gm.PlayerCups, gm.PlayerPrize, gm.PlayerAttackLose));
+
+            GameHost seen = GameHost.Build(Game.ServerUrl, defender, 1280, 720);
+            Assert.Equal(23, GameManager.Instance.PlayerCups);
+            Assert.Contains("+23", seen.Execute("show MessageView"));
+            Assert.Equal(Map, GameManager.Instance.OnlineMap.content);
+        }
+    }
+}
