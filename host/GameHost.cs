@@ -448,6 +448,8 @@ namespace Host
                 if (slider != null) sb.Append(" value=").Append(slider.value.ToString("0.###", CultureInfo.InvariantCulture));
                 Scrollbar bar = t.GetComponent<Scrollbar>();
                 if (bar != null) sb.Append(" value=").Append(bar.value.ToString("0.###", CultureInfo.InvariantCulture));
+                Animator animator = t.GetComponent<Animator>();
+                if (animator != null && animator.LastTrigger != null) sb.Append(" trigger=").Append(animator.LastTrigger);
                 sb.Append('\n');
             }
             return sb.ToString().TrimEnd('\n');

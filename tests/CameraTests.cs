@@ -57,6 +57,14 @@ namespace Tests
             Assert.Empty(units);
             g.Execute("tap " + PixelOf(-19.75f, 20f));   // off the board
             Assert.Empty(units);
+
+            // a mouse click places as a tap does
+            float[] xy = at.Split(' ').Select(c => float.Parse(c, CultureInfo.InvariantCulture)).ToArray();
+            Input.SetMouse(new Vector3(xy[0], xy[1], 0), true);
+            g.Execute("wait");
+            Input.SetMouse(new Vector3(xy[0], xy[1], 0), false);
+            g.Execute("wait");
+            Assert.Equal(new[] { new Vector2(19, 21) }, units.Keys.ToArray());
         }
 
         [Fact]

@@ -359,6 +359,7 @@ namespace Tests
             g.Execute("wait");
             Assert.Equal(500 + sold.Exp * 3, GameManager.Instance.PlayerGolds);
             Assert.Equal("+" + sold.Exp * 3, Text("BarracksView/GetCoins"));
+            Assert.StartsWith("BarracksView trigger=OnGetCoin", g.Execute("show BarracksView"));
             Assert.Equal(2, owned.Count);
             Assert.Equal(2, Rows(Equipments).Length);
 

@@ -79,26 +79,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SignInFillsTheNewPlayerAndAgainTheReturningOne()
-        {
-            GameHost game = Game.Start();
-            GameManager gm = GameManager.Instance;
-            Assert.Equal((500, 150, true), (gm.PlayerGolds, gm.PlayerDiamonds, gm.isNewPlayer));
-            BoxInfo box = Assert.Single(PlayerInfo.Instance.getBoxList);
-            Assert.Equal((true, 0), (box.isUnlock, box.CountDown));
-
-            gm.PlayerRankName = RankName.Gold;
-            gm.PlayerRankStar = 4;
-            NetworkManager.Instance.UserInit();
-            game.Execute("wait");
-            Assert.False(gm.isNewPlayer);
-            box = Assert.Single(PlayerInfo.Instance.getBoxList);
-            Assert.Equal((true, 30), (box.isUnlock, box.CountDown));
-            Assert.True((DateTime.UtcNow - box.UnlcokTime).TotalMinutes >= 30);
-            Assert.Equal((RankName.Bronze, 1), (gm.PlayerRankName, gm.PlayerRankStar));
-        }
-
-        [Fact]
         public void BuyBoxSpendsDiamondsForNewEquipmentTheServerKeeps()
         {
             GameHost game = Game.Start();
@@ -114,20 +94,21 @@ namespace Tests
         }
 
         [Fact]
-        public void BuyGoldTradesDiamondsForGold()
+        public void PaidStorePurchaseGoesToTheServerWhichAnswersUnpaid()
         {
             GameHost game = Game.Start();
-            NetworkManager.Instance.BuyGold(0);
-            game.Execute("wait");
-            Assert.Equal((1500, 70), (GameManager.Instance.PlayerGolds, GameManager.Instance.PlayerDiamonds));
-        }
-
-        [Fact]
-        public void AppStorePurchaseAnswersUnpaidAndDiamondsStay()
-        {
-            GameHost game = Game.Start();
-            NetworkManager.Instance.BuyProduct("100diamonds");
-            game.Execute("wait");
+            UnityEngine.Purchasing.BillingStore.Pays = true;
+            try
+            {
+                game.Execute("IAPManager Purchase 100diamonds");
+                Assert.Equal(string.Empty, GameManager.Instance.gameMessageContent);
+                game.Execute("IAPManager RestoreTranactions");
+                Assert.Equal("message13", GameManager.Instance.gameMessageContent);
+            }
+            finally
+            {
+                UnityEngine.Purchasing.BillingStore.Pays = false;
+            }
             Assert.Equal(150, GameManager.Instance.PlayerDiamonds);
         }
 

@@ -88,18 +88,11 @@ namespace GameServer
             new Thread(Loop) { IsBackground = true }.Start();
         }
 
-        public void Stop()
-        {
-            listener.Close();
-        }
-
         void Loop()
         {
             while (true)
             {
-                HttpListenerContext ctx;
-                try { ctx = listener.GetContext(); }
-                catch (Exception) { return; }   // closed by Stop
+                HttpListenerContext ctx = listener.GetContext();
                 try
                 {
                     string body = new StreamReader(ctx.Request.InputStream, Encoding.UTF8).ReadToEnd();

@@ -8,7 +8,7 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get; private set; }
 
         /// <summary>The selected UI object (null when nothing is selected).</summary>
-        public GameObject currentSelectedGameObject { get; set; }
+        public GameObject currentSelectedGameObject { get; }
 
         void OnEnable()
         {

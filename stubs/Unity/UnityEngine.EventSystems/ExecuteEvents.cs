@@ -1,5 +1,5 @@
 // Stand-in for Unity's ExecuteEvents: delivers a UI event to the handlers on one object.
-using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.EventSystems
 {
@@ -10,33 +10,16 @@ namespace UnityEngine.EventSystems
         public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (h, d) => h.OnPointerDown((PointerEventData)d);
         public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (h, d) => h.OnPointerUp((PointerEventData)d);
         public static readonly EventFunction<IPointerEnterHandler> pointerEnterHandler = (h, d) => h.OnPointerEnter((PointerEventData)d);
-        public static readonly EventFunction<IPointerExitHandler> pointerExitHandler = (h, d) => h.OnPointerExit((PointerEventData)d);
         public static readonly EventFunction<IBeginDragHandler> beginDragHandler = (h, d) => h.OnBeginDrag((PointerEventData)d);
         public static readonly EventFunction<IDragHandler> dragHandler = (h, d) => h.OnDrag((PointerEventData)d);
         public static readonly EventFunction<IEndDragHandler> endDragHandler = (h, d) => h.OnEndDrag((PointerEventData)d);
         public static readonly EventFunction<IDropHandler> dropHandler = (h, d) => h.OnDrop((PointerEventData)d);
 
-        /// <summary>
-        /// Calls functor on every component of target that implements T and is active and enabled.
-        /// True when at least one handler was called.
-        /// </summary>
-        public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor)
+        /// <summary>Calls functor on every component of target that implements T and is active and enabled.</summary>
+        public static void Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor)
         {
-            if (target == null || !target.activeInHierarchy)
-                return false;
-            var handlers = new List<T>();
-            foreach (Component c in target.GetComponents<Component>())
-            {
-                if (!(c is T))
-                    continue;
-                Behaviour b = c as Behaviour;
-                if (b != null && !b.isActiveAndEnabled)
-                    continue;
-                handlers.Add((T)(object)c);
-            }
-            foreach (T h in handlers)
+            foreach (T h in target.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray())
                 functor(h, eventData);
-            return handlers.Count > 0;
         }
     }
 }

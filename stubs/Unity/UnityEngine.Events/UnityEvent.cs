@@ -28,8 +28,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 
-        public void RemoveListener(UnityAction<T0> call) { listeners.RemoveAll(l => l == call); }
-
         /// <summary>Calls the listeners present when the call began, so they may add or remove listeners.</summary>
         public void Invoke(T0 arg0)
         {

@@ -16,12 +16,9 @@ namespace UnityEngine.UI
         /// <summary>Sizes the RectTransform to the shown sprite's pixel size.</summary>
         public void SetNativeSize()
         {
-            Sprite s = overrideSprite;
-            RectTransform rt = GetComponent<RectTransform>();
-            if (s == null || rt == null)
-                return;
+            var rt = (RectTransform)transform;
             rt.anchorMax = rt.anchorMin;
-            rt.sizeDelta = s.rect.size;
+            rt.sizeDelta = overrideSprite.rect.size;
         }
     }
 }

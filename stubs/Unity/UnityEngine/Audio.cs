@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool loop, mute;
+        public bool loop;
         private bool playing;
 
         /// <summary>Playing from Play() until Stop() (a clip has no length here); never without a clip.</summary>

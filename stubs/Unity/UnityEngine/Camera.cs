@@ -55,7 +55,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
     }
 
     public class BoxCollider : Component
@@ -89,7 +88,6 @@ namespace UnityEngine
             if (near > far || near < 0 || near > maxDistance)
                 return false;
             hitInfo.point = ray.origin + dir * (float)near;
-            hitInfo.distance = (float)near;
             return true;
         }
     }

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal GameObject gameObjectField;
         public GameObject gameObject { get { return gameObjectField; } }
         public Transform transform { get { return gameObjectField.transform; } }
-        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
+        public override string name { get { return gameObject.name; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
@@ -29,8 +29,6 @@ namespace UnityEngine
         /// <summary>Awake on the first activation; OnEnable/OnDisable when "active and enabled" changes.</summary>
         internal void Refresh()
         {
-            if (destroyed)
-                return;
             if (gameObject.Live && !awoken)
             {
                 awoken = true;

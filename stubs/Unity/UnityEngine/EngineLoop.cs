@@ -25,7 +25,7 @@ namespace UnityEngine
         static readonly ConcurrentQueue<Action> queue = new ConcurrentQueue<Action>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Invocation> invokes = new List<Invocation>();
-        internal static readonly List<(Object obj, double due)> pendingDestroys = new List<(Object, double)>();
+        internal static readonly List<(GameObject obj, double due)> pendingDestroys = new List<(GameObject, double)>();
 
         class Invocation
         {
@@ -90,7 +90,7 @@ namespace UnityEngine
             Input.EndFrame();
         }
 
-        static Object[] DueDestroys()
+        static GameObject[] DueDestroys()
         {
             var due = pendingDestroys.Where(d => clock + Eps >= d.due).ToArray();
             pendingDestroys.RemoveAll(d => clock + Eps >= d.due);
@@ -127,34 +127,22 @@ namespace UnityEngine
             return GameObject.scene.Where(go => !go.destroyed && (go.transform.parent == null || !go.transform.parent.gameObject.inScene)).ToArray();
         }
 
-        static void DestroyNow(Object o)
+        static void DestroyNow(GameObject go)
         {
-            if (o.destroyed)
+            if (go.destroyed)
                 return;
-            if (o is GameObject go)
-            {
-                var tree = go.GetTree();
-                foreach (var g in tree)
-                    g.dying = true;
-                go.RefreshTree();
-                foreach (var c in tree.SelectMany(g => g.components).ToArray())
-                    Finish(c);
-                foreach (var g in tree)
-                {
-                    g.destroyed = true;
-                    GameObject.scene.Remove(g);
-                }
-                go.transform.parentField?.children.Remove(go.transform);
-            }
-            else if (o is Component c && !(c is Transform))
-            {
-                c.dying = true;
-                (c as Behaviour)?.Refresh();
+            var tree = go.GetTree();
+            foreach (var g in tree)
+                g.dying = true;
+            go.RefreshTree();
+            foreach (var c in tree.SelectMany(g => g.components).ToArray())
                 Finish(c);
-                c.gameObject.components.Remove(c);
+            foreach (var g in tree)
+            {
+                g.destroyed = true;
+                GameObject.scene.Remove(g);
             }
-            else
-                o.destroyed = true;
+            go.transform.parentField?.children.Remove(go.transform);
         }
 
         static void Finish(Component c)

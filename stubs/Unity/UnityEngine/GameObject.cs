@@ -120,13 +120,13 @@ namespace UnityEngine
                 child.gameObject.Collect(list);
         }
 
-        /// <summary>An active scene object by name, or by path "a/b/c" (a leading '/' means a root object).</summary>
+        /// <summary>An active scene object by name, or by path "a/b/c".</summary>
         public static GameObject Find(string name)
         {
-            string[] parts = name.TrimStart('/').Split('/');
+            string[] parts = name.Split('/');
             foreach (var go in scene.ToArray())
             {
-                if (!go.Live || go.name != parts[0] || (name.StartsWith("/") && go.transform.parent != null))
+                if (!go.Live || go.name != parts[0])
                     continue;
                 Transform t = go.transform;
                 for (int i = 1; i < parts.Length && t != null; i++)

@@ -22,11 +22,9 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount { get { return current.Length; } }
-        public static Touch[] touches { get { return (Touch[])current.Clone(); } }
         public static Touch GetTouch(int index) { return current[index]; }
 
         public static bool GetMouseButton(int button) { return button == 0 && held; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && held && !heldBefore; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !held && heldBefore; }
 
         /// <summary>The touches of the coming frame.</summary>

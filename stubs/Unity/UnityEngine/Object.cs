@@ -1,7 +1,6 @@
 // Stand-in for Unity's Object: null rules for destroyed objects, Instantiate (a deep copy of a GameObject tree
 // whose inner references point at the copies), deferred Destroy, and the scene searches.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -87,11 +86,12 @@ namespace UnityEngine
         /// <summary>Destroys obj at the end of the frame (OnDisable, OnDestroy).</summary>
         public static void Destroy(Object obj) { Destroy(obj, 0); }
 
-        /// <summary>Destroys obj at the end of the first frame that is t seconds of game time from now.</summary>
+        /// <summary>Destroys obj, a GameObject (the scripts destroy no other kind), at the end of the first frame
+        /// that is t seconds of game time from now.</summary>
         public static void Destroy(Object obj, float t)
         {
             if (!Dead(obj))
-                EngineLoop.pendingDestroys.Add((obj, EngineLoop.Now + t));
+                EngineLoop.pendingDestroys.Add(((GameObject)obj, EngineLoop.Now + t));
         }
 
         public static void DontDestroyOnLoad(Object target) { }
@@ -112,8 +112,7 @@ namespace UnityEngine
 
         static IEnumerable<Object> FindAll(Type type)
         {
-            return GameObject.scene.ToList().Where(go => go.Live)
-                .SelectMany(go => type.IsInstanceOfType(go) ? new Object[] { go } : go.components.Where(type.IsInstanceOfType).ToArray());
+            return GameObject.scene.ToList().Where(go => go.Live).SelectMany(go => go.components.Where(type.IsInstanceOfType));
         }
     }
 
@@ -128,7 +127,7 @@ namespace UnityEngine
                 types.Push(t);
             foreach (Type declaring in types)
                 foreach (var f in declaring.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType))
+                    if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType))
                         yield return f;
         }
 
@@ -151,11 +150,10 @@ namespace UnityEngine
                 f.SetValue(to, Copy(f.GetValue(from), map));
         }
 
-        /// <summary>A serialized value for the copy: references into the copied tree re-pointed, containers copied.</summary>
+        /// <summary>A serialized value for the copy: references into the copied tree re-pointed, arrays copied
+        /// (no component copied here holds a list or a nested serializable object).</summary>
         static object Copy(object v, Dictionary<Object, Object> map)
         {
-            if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum)
-                return v;
             if (v is Object o)
                 return map.TryGetValue(o, out var mapped) ? mapped : o;
             if (v is Array a)
@@ -165,19 +163,7 @@ namespace UnityEngine
                     arr.SetValue(Copy(a.GetValue(i), map), i);
                 return arr;
             }
-            if (v is IList list)
-            {
-                var copy = (IList)Activator.CreateInstance(v.GetType());
-                foreach (var e in list)
-                    copy.Add(Copy(e, map));
-                return copy;
-            }
-            if (v.GetType().IsValueType)
-                return v;
-            var obj = v.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
-                ? Activator.CreateInstance(v.GetType(), true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(v.GetType());
-            CopyFields(v, obj, map);
-            return obj;
+            return v;
         }
     }
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         internal Shader() { }
-        public bool isSupported { get { return true; } }
     }
 
     public class Material : Object
@@ -83,7 +82,6 @@ namespace UnityEngine
 
         public int subMeshCount
         {
-            get { return submeshes.Count; }
             set
             {
                 while (submeshes.Count < value)
@@ -123,8 +121,8 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        /// <summary>The trigger set last (nothing animates, so none is consumed).</summary>
-        public string LastTrigger { get; private set; }
+        /// <summary>Nothing animates here: the trigger is only remembered (the start's `show` prints it).</summary>
         public void SetTrigger(string name) { LastTrigger = name; }
+        public string LastTrigger { get; private set; }
     }
 }

@@ -81,8 +81,6 @@ namespace UnityEngine
 
         void MoveSibling(int index)
         {
-            if (parentField == null)
-                return;
             parentField.children.Remove(this);
             parentField.children.Insert(Math.Min(index, parentField.children.Count), this);
         }

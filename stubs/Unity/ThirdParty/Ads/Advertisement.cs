@@ -35,13 +35,12 @@ namespace UnityEngine.Advertisements
             Show(null, null);
         }
 
+        /// <summary>Shows the ad (the callers show one only when IsReady); it is watched to the end at once.</summary>
         public static void Show(string placementId, ShowOptions showOptions)
         {
-            ShowResult result = initialized ? ShowResult.Finished : ShowResult.Failed;
-            if (initialized)
-                Debug.Log("Unity Ads: ad shown" + (placementId != null ? " (" + placementId + ")" : ""));
+            Debug.Log("Unity Ads: ad shown" + (placementId != null ? " (" + placementId + ")" : ""));
             if (showOptions != null && showOptions.resultCallback != null)
-                showOptions.resultCallback(result);
+                showOptions.resultCallback(ShowResult.Finished);
         }
     }
 }

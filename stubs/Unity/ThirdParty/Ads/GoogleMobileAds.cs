@@ -42,11 +42,9 @@ namespace GoogleMobileAds.Api
             return loaded;
         }
 
-        /// <summary>Shows the loaded ad; it is closed at once.</summary>
+        /// <summary>Shows the loaded ad (the callers show one only when IsLoaded); it is closed at once.</summary>
         public void Show()
         {
-            if (!loaded)
-                return;
             loaded = false;
             Debug.Log("AdMob: interstitial shown (" + adUnitId + ")");
             if (OnAdClosed != null)
@@ -90,11 +88,9 @@ namespace GoogleMobileAds.Api
             return loaded;
         }
 
-        /// <summary>Shows the loaded video; it is watched to the end at once and rewards.</summary>
+        /// <summary>Shows the loaded video (the callers show one only when IsLoaded); it is watched to the end at once and rewards.</summary>
         public void Show()
         {
-            if (!loaded)
-                return;
             loaded = false;
             Debug.Log("AdMob: rewarded video shown");
             if (OnAdRewarded != null)

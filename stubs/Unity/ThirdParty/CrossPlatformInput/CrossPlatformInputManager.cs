@@ -1,6 +1,5 @@
 // Stand-in for Unity Standard Assets' CrossPlatformInputManager: named virtual axes that one
 // script registers and updates (the joystick, GameManager) and another reads (Controller).
-using System;
 using System.Collections.Generic;
 
 namespace UnityStandardAssets.CrossPlatformInput
@@ -9,19 +8,16 @@ namespace UnityStandardAssets.CrossPlatformInput
     {
         private static readonly Dictionary<string, VirtualAxis> VirtualAxes = new Dictionary<string, VirtualAxis>();
 
-        /// <summary>Registers the axis under its name; a name can be registered only once.</summary>
+        /// <summary>Registers the axis under its name; a name can be registered only once (ArgumentException).</summary>
         public static void RegisterVirtualAxis(VirtualAxis axis)
         {
-            if (VirtualAxes.ContainsKey(axis.name))
-                throw new ArgumentException("There is already a virtual axis named " + axis.name + " registered.");
             VirtualAxes.Add(axis.name, axis);
         }
 
         /// <summary>The axis registered under that name, or null.</summary>
         public static VirtualAxis GetVirtualAxis(string name)
         {
-            VirtualAxis axis;
-            return VirtualAxes.TryGetValue(name, out axis) ? axis : null;
+            return VirtualAxes.GetValueOrDefault(name);
         }
 
         /// <summary>The value of the axis registered under that name, 0 when there is none.</summary>

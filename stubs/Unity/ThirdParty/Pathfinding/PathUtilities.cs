@@ -8,13 +8,7 @@ namespace Pathfinding
         /// <summary>True when every node is walkable and all lie in one area.</summary>
         public static bool IsPathPossible(List<GraphNode> nodes)
         {
-            if (nodes.Count == 0)
-                return true;
-            uint area = nodes[0].Area;
-            foreach (GraphNode node in nodes)
-                if (!node.Walkable || node.Area != area)
-                    return false;
-            return true;
+            return nodes.TrueForAll(node => node.Walkable && node.Area == nodes[0].Area);
         }
     }
 }

@@ -14,8 +14,6 @@ namespace UnityEngine
         /// <summary>An int in [min, max); min when the range is empty.</summary>
         public static int Range(int min, int max)
         {
-            if (max <= min)
-                return min;
             lock (source) return source.Next(min, max);
         }
 

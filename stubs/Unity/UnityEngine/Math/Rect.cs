@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public struct Rect : IEquatable<Rect>
+    public struct Rect
     {
         public float x;
         public float y;
@@ -18,11 +18,10 @@ namespace UnityEngine
         public Vector2 position { get { return new Vector2(x, y); } }
         public Vector2 size { get { return new Vector2(width, height); } }
 
-        public static bool operator ==(Rect a, Rect b) { return a.Equals(b); }
-        public static bool operator !=(Rect a, Rect b) { return !a.Equals(b); }
+        public static bool operator ==(Rect a, Rect b) { return a.x.Equals(b.x) && a.y.Equals(b.y) && a.width.Equals(b.width) && a.height.Equals(b.height); }
+        public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 
-        public bool Equals(Rect o) { return x.Equals(o.x) && y.Equals(o.y) && width.Equals(o.width) && height.Equals(o.height); }
-        public override bool Equals(object obj) { return obj is Rect && Equals((Rect)obj); }
+        public override bool Equals(object obj) { return obj is Rect r && this == r; }
         public override int GetHashCode() { return HashCode.Combine(x, y, width, height); }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Vector2: a 2D vector value (exact Equals/GetHashCode for dictionary keys, approximate ==).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -36,10 +35,5 @@ namespace UnityEngine
         public bool Equals(Vector2 other) { return x.Equals(other.x) && y.Equals(other.y); }
         public override bool Equals(object obj) { return obj is Vector2 && Equals((Vector2)obj); }
         public override int GetHashCode() { return HashCode.Combine(x, y); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
-        }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's Vector3: a 3D vector value with Unity's operators and helpers (approximate ==, exact Equals).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -63,10 +62,5 @@ namespace UnityEngine
         public bool Equals(Vector3 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z); }
         public override bool Equals(object obj) { return obj is Vector3 && Equals((Vector3)obj); }
         public override int GetHashCode() { return HashCode.Combine(x, y, z); }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
-        }
     }
 }
