@@ -1329,6 +1329,7 @@ public class GameManager : UnitySingleton<GameManager> {
         String appURL = "market://details?id=com.sybetia.battle";
         
         Application.OpenURL(appURL);
+        PlayerPrefs.SetInt("isRateUsState", 1);
     }
     
     [System.Serializable]

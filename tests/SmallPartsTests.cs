@@ -247,11 +247,18 @@ namespace Tests
         }
 
         [Fact]
-        public void RateAppOpensTheStorePage()
+        public void AfterRateAppTheMenuNoLongerAsksForARating()
         {
             var host = Game.Start();
-            string printed = Printed(() => host.Execute("GameManager RateApp"));
-            Assert.Contains("market://details?id=com.sybetia.battle", printed);
+            host.Execute("GameManager RateApp");
+            for (int i = 0; i < 3; i++)
+            {
+                host.Execute("MainView onShopView");
+                host.Execute("wait 0.3");
+                host.Execute("Canvas onShowView MainView");
+                host.Execute("wait 0.3");
+                Assert.True(host.Execute("show Canvas/RateUsView").StartsWith("no active"));
+            }
         }
 
         [Fact]

@@ -180,7 +180,7 @@ namespace GameServer
                         int lost = Math.Min(delta, d.Cups);
                         p.Cups += delta;
                         p.AttackWin++;
-                        p.BoxWin++;
+                        p.BoxWin = (p.BoxWin + 1) % 3;
                         d.Cups -= lost;
                         d.DefenseLose++;
                         d.DefenseCups -= lost;

@@ -102,7 +102,7 @@ namespace UnityEngine
             return GameObject.scene.Where(go => go.Live).SelectMany(go => go.components.OfType<Behaviour>()).Where(b => b.live).ToList();
         }
 
-        /// <summary>Destroys every scene object at once, forgets registered resources, clears queues and timers, time 0.</summary>
+        /// <summary>Destroys every scene object at once, forgets registered resources and player prefs, clears queues and timers, time 0.</summary>
         public static void Reset()
         {
             // OnDisable/OnDestroy may create objects (a singleton's Instance): sweep until none is left
@@ -110,6 +110,7 @@ namespace UnityEngine
                 foreach (var go in roots)
                     DestroyNow(go);
             Resources.Forget();
+            PlayerPrefs.Clear();
             coroutines.Clear();
             invokes.Clear();
             pendingDestroys.Clear();
