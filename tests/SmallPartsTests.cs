@@ -257,7 +257,7 @@ namespace Tests
                 host.Execute("wait 0.3");
                 host.Execute("Canvas onShowView MainView");
                 host.Execute("wait 0.3");
-                Assert.True(host.Execute("show Canvas/RateUsView").StartsWith("no active"));
+                Assert.StartsWith("no active", host.Execute("show Canvas/RateUsView"));
             }
         }
 

@@ -1,9 +1,11 @@
-// Stand-in for the SimpleJSON library: a small JSON parser whose nodes are read with indexers,
+// Stand-in for the SimpleJSON library: JSON parsed by Newtonsoft.Json into nodes read with indexers,
 // Value, AsInt and AsFloat. A missing key or a JSON null reads as a node that compares equal to
 // null and gives 0 and "".
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
+using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace SimpleJSON
 {
@@ -130,140 +132,46 @@ namespace SimpleJSON
             return IsNull ? 0 : base.GetHashCode();
         }
 
-        /// <summary>Parses JSON text; throws FormatException when it is not JSON.</summary>
+        /// <summary>Parses JSON text with Newtonsoft.Json; throws FormatException when it is not JSON.</summary>
         public static JSONNode Parse(string aJSON)
         {
-            int pos = 0;
-            JSONNode node = ParseValue(aJSON, ref pos);
-            SkipSpace(aJSON, ref pos);
-            if (pos != aJSON.Length)
-                throw Error(aJSON, pos);
-            return node;
-        }
-
-        private static System.FormatException Error(string s, int pos)
-        {
-            return new System.FormatException("JSON parse error at " + pos + " in: " + s);
-        }
-
-        private static void SkipSpace(string s, ref int pos)
-        {
-            while (pos < s.Length && char.IsWhiteSpace(s[pos]))
-                pos++;
-        }
-
-        private static void Expect(string s, ref int pos, char c)
-        {
-            SkipSpace(s, ref pos);
-            if (pos >= s.Length || s[pos] != c)
-                throw Error(s, pos);
-            pos++;
-        }
-
-        private static JSONNode ParseValue(string s, ref int pos)
-        {
-            SkipSpace(s, ref pos);
-            if (pos >= s.Length)
-                throw Error(s, pos);
-            char c = s[pos];
-            if (c == '{')
+            JsonTextReader reader = new JsonTextReader(new StringReader(aJSON)) { DateParseHandling = DateParseHandling.None };
+            try
             {
-                JSONNode obj = new JSONNode(Kind.Object);
-                pos++;
-                SkipSpace(s, ref pos);
-                if (pos < s.Length && s[pos] == '}') { pos++; return obj; }
-                while (true)
-                {
-                    SkipSpace(s, ref pos);
-                    if (pos >= s.Length || s[pos] != '"')
-                        throw Error(s, pos);
-                    string key = ParseString(s, ref pos);
-                    Expect(s, ref pos, ':');
-                    JSONNode member = ParseValue(s, ref pos);
-                    obj.children.RemoveAll(p => p.Key == key); // a repeated key keeps the last value
-                    obj.children.Add(new KeyValuePair<string, JSONNode>(key, member));
-                    SkipSpace(s, ref pos);
-                    if (pos < s.Length && s[pos] == ',') { pos++; continue; }
-                    Expect(s, ref pos, '}');
+                JToken token = JToken.ReadFrom(reader);
+                if (reader.Read())
+                    throw new JsonReaderException("Additional text after the JSON value.");
+                return From(token);
+            }
+            catch (JsonReaderException e)
+            {
+                throw new System.FormatException("JSON parse error in: " + aJSON, e);
+            }
+        }
+
+        private static JSONNode From(JToken token)
+        {
+            switch (token.Type)
+            {
+                case JTokenType.Object:
+                    JSONNode obj = new JSONNode(Kind.Object);
+                    foreach (JProperty member in ((JObject)token).Properties())
+                        obj.children.Add(new KeyValuePair<string, JSONNode>(member.Name, From(member.Value)));
                     return obj;
-                }
-            }
-            if (c == '[')
-            {
-                JSONNode arr = new JSONNode(Kind.Array);
-                pos++;
-                SkipSpace(s, ref pos);
-                if (pos < s.Length && s[pos] == ']') { pos++; return arr; }
-                while (true)
-                {
-                    arr.children.Add(new KeyValuePair<string, JSONNode>(null, ParseValue(s, ref pos)));
-                    SkipSpace(s, ref pos);
-                    if (pos < s.Length && s[pos] == ',') { pos++; continue; }
-                    Expect(s, ref pos, ']');
+                case JTokenType.Array:
+                    JSONNode arr = new JSONNode(Kind.Array);
+                    foreach (JToken item in token)
+                        arr.children.Add(new KeyValuePair<string, JSONNode>(null, From(item)));
                     return arr;
-                }
-            }
-            if (c == '"')
-                return new JSONNode(Kind.String, ParseString(s, ref pos));
-            if (Word(s, ref pos, "true"))
-                return new JSONNode(Kind.Bool, "true");
-            if (Word(s, ref pos, "false"))
-                return new JSONNode(Kind.Bool, "false");
-            if (Word(s, ref pos, "null"))
-                return new JSONNode(Kind.Null);
-            int start = pos;
-            while (pos < s.Length && "+-0123456789.eE".IndexOf(s[pos]) >= 0)
-                pos++;
-            double number;
-            string text = s.Substring(start, pos - start);
-            if (text.Length == 0 || !double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
-                throw Error(s, start);
-            return new JSONNode(Kind.Number, text);
-        }
-
-        private static bool Word(string s, ref int pos, string word)
-        {
-            if (string.CompareOrdinal(s, pos, word, 0, word.Length) != 0)
-                return false;
-            pos += word.Length;
-            return true;
-        }
-
-        // pos is at the opening quote; returns the unescaped text and leaves pos after the closing quote.
-        private static string ParseString(string s, ref int pos)
-        {
-            StringBuilder sb = new StringBuilder();
-            pos++;
-            while (true)
-            {
-                if (pos >= s.Length)
-                    throw Error(s, pos);
-                char c = s[pos++];
-                if (c == '"')
-                    return sb.ToString();
-                if (c != '\\')
-                {
-                    sb.Append(c);
-                    continue;
-                }
-                if (pos >= s.Length)
-                    throw Error(s, pos);
-                char e = s[pos++];
-                switch (e)
-                {
-                    case 'b': sb.Append('\b'); break;
-                    case 'f': sb.Append('\f'); break;
-                    case 'n': sb.Append('\n'); break;
-                    case 'r': sb.Append('\r'); break;
-                    case 't': sb.Append('\t'); break;
-                    case 'u':
-                        if (pos + 4 > s.Length)
-                            throw Error(s, pos);
-                        sb.Append((char)int.Parse(s.Substring(pos, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture));
-                        pos += 4;
-                        break;
-                    default: sb.Append(e); break; // \" \\ \/
-                }
+                case JTokenType.Null:
+                    return new JSONNode(Kind.Null);
+                case JTokenType.Boolean:
+                    return new JSONNode(Kind.Bool, (bool)token ? "true" : "false");
+                case JTokenType.Integer:
+                case JTokenType.Float:
+                    return new JSONNode(Kind.Number, ((JValue)token).ToString(CultureInfo.InvariantCulture));
+                default:
+                    return new JSONNode(Kind.String, (string)token);
             }
         }
     }
