@@ -228,12 +228,6 @@ namespace Host
                     object[] values = new object[ps.Length];
                     for (int i = 0; i < ps.Length; i++) values[i] = Convert(args[i], ps[i].ParameterType);
                     object result = m.Invoke(m.IsStatic ? null : o, values);
-                    // a coroutine method (ViewManager.ShowView) runs as a coroutine of its component
-                    if (result is IEnumerator && o is MonoBehaviour)
-                    {
-                        ((MonoBehaviour)o).StartCoroutine((IEnumerator)result);
-                        result = null;
-                    }
                     Run(FrameTime);
                     return m.ReturnType == typeof(void) || result == null ? string.Empty : Format(result);
                 }

@@ -3,7 +3,6 @@
 // and materials named after their path).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -135,16 +134,6 @@ namespace Host
         }
 
         /// <summary>Sets a field by reflection: the private [SerializeField] ones.</summary>
-        static void SetField(object target, string name, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
-        }
-
         static Sprite Blank()
         {
             return Resources.Load("UI/Sprites/blank", typeof(Sprite)) as Sprite;
@@ -225,19 +214,7 @@ namespace Host
             GameObject cam = Root("Main Camera", typeof(Camera), typeof(TouchInputController), typeof(Controller),
                                   typeof(Character), typeof(AdManager), typeof(Skybox));
             cam.tag = "MainCamera";
-            CameraPoses(cam.GetComponent<Character>());
             return cam;
-        }
-
-        /// <summary>The camera rig's poses: the menu, the board while placing units, the fight.</summary>
-        static void CameraPoses(Character ch)
-        {
-            ch.startPosition = new Vector3(0, 10, -30);     // the menu: the map seen from its front
-            ch.startRotation = new Vector3(20, 0, 0);
-            ch.plotPosition = new Vector3(0, 46, -15);      // placing units: the whole board in view
-            ch.plotRotation = new Vector3(72, 0, 0);
-            ch.fightPosition = new Vector3(0, 22, -32);     // the fight
-            ch.fightRotation = new Vector3(40, 0, 0);
         }
 
         static GameObject Battle()

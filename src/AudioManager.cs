@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -19,7 +18,6 @@ public class AudioManager : MonoBehaviour {
     private AudioSource musicSource;
     private Sound[] sounds;
     private int nextSound;
-    private int musicRequest;                       //每次换音乐加一，让延迟播放作废
 
     void Awake() {
         Main = this;
@@ -50,9 +48,8 @@ public class AudioManager : MonoBehaviour {
     /// <param name="loop">repeat the music</param>
     /// <param name="restart">start from the beginning even when this music already plays</param>
     /// <param name="volume">music volume, 0 to 1</param>
-    /// <param name="delay">seconds before the music starts</param>
+    /// <param name="delay">seconds before the music starts; every caller passes 0, so it starts at once</param>
     public void PlayBGM(string name, bool loop, bool restart, float volume, float delay) {
-        musicRequest++;
         AudioClip clip = Resources.Load<AudioClip>(AudioPath + name);
         bool same = clip != null && musicSource.clip != null && musicSource.clip.name == clip.name;
 
@@ -68,19 +65,7 @@ public class AudioManager : MonoBehaviour {
 
         musicSource.Stop();
         musicSource.clip = clip;
-        if (delay > 0) {
-            StartCoroutine(PlayMusicLater(delay, musicRequest));
-        } else {
-            musicSource.Play();
-        }
-    }
-
-    IEnumerator PlayMusicLater(float delay, int request) {
-        yield return new WaitForSeconds(delay);
-        // A later PlayBGM, or the music switched off meanwhile, cancels this start.
-        if (request == musicRequest && GameManager.Instance.MusicOn) {
-            musicSource.Play();
-        }
+        musicSource.Play();
     }
 
     /// <summary>

@@ -17,13 +17,6 @@ public class Character : MonoBehaviour
     public Vector3 fightPosition = new Vector3(0, 22, -32);
     public Vector3 fightRotation = new Vector3(40, 0, 0);
 
-    [Tooltip("俯仰角范围")]
-    public float minPitch = 5f;
-    public float maxPitch = 89f;
-    [Tooltip("移动范围")]
-    public Vector3 minBounds = new Vector3(-45, 2, -60);
-    public Vector3 maxBounds = new Vector3(45, 60, 45);
-
     private float mPitch;
     private float mYaw;
     private float mRoll;
@@ -63,11 +56,11 @@ public class Character : MonoBehaviour
     }
 
     /// <summary>
-    /// 抬头/低头 by angle degrees (positive looks further down), kept within minPitch..maxPitch.
+    /// 抬头/低头 by angle degrees (positive looks further down).
     /// </summary>
     public void AddPitch(float angle)
     {
-        mPitch = Mathf.Clamp(mPitch + angle, minPitch, maxPitch);
+        mPitch += angle;
         ApplyRotation();
     }
 
@@ -96,15 +89,11 @@ public class Character : MonoBehaviour
     }
 
     /// <summary>
-    /// 移动 by delta in world space, kept within minBounds..maxBounds.
+    /// 移动 by delta in world space.
     /// </summary>
     public void Move(Vector3 delta)
     {
-        Vector3 p = transform.position + delta;
-        p.x = Mathf.Clamp(p.x, minBounds.x, maxBounds.x);
-        p.y = Mathf.Clamp(p.y, minBounds.y, maxBounds.y);
-        p.z = Mathf.Clamp(p.z, minBounds.z, maxBounds.z);
-        transform.position = p;
+        transform.position += delta;
     }
 
     private void SetPose(Vector3 position, Vector3 euler)

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 新手引导. Keeps the step the new player's guide has reached and saves it in PlayerPrefs.
+/// 新手引导. Keeps the step the new player's guide has reached.
 /// </summary>
 public class GuideManager : UnitySingleton<GuideManager> {
 
@@ -12,7 +12,6 @@ public class GuideManager : UnitySingleton<GuideManager> {
     /// </summary>
     public void Init(string step) {
         this.step = step;
-        PlayerPrefs.SetString("guideStep", step);
         Debug.Log("Guide step: " + step);
     }
 }

@@ -57,14 +57,6 @@ namespace Tests
             Assert.Empty(units);
             g.Execute("tap " + PixelOf(-19.75f, 20f));   // off the board
             Assert.Empty(units);
-
-            // a mouse click places as a tap does
-            float[] xy = at.Split(' ').Select(c => float.Parse(c, CultureInfo.InvariantCulture)).ToArray();
-            Input.SetMouse(new Vector3(xy[0], xy[1], 0), true);
-            g.Execute("wait");
-            Input.SetMouse(new Vector3(xy[0], xy[1], 0), false);
-            g.Execute("wait");
-            Assert.Equal(new[] { new Vector2(19, 21) }, units.Keys.ToArray());
         }
 
         [Fact]
@@ -184,7 +176,7 @@ namespace Tests
             g.Execute("wait");
             g.Execute("GameManager StartPlot");
             Near(ch.plotRotation, Cam.eulerAngles);
-            g.Execute("Canvas ShowView MainView");
+            g.Execute("Canvas onShowView MainView");
             g.Execute("wait 1");
             Near(ch.startPosition, Cam.position);
             Near(ch.startRotation, Cam.eulerAngles);

@@ -1,5 +1,5 @@
-// Stand-in for the touch camera package's TouchInputController: turns Input's touches (or the
-// mouse when there are none) into clicks, drags and pinches, raised as events in screen pixels.
+// Stand-in for the touch camera package's TouchInputController: turns Input's touches into clicks,
+// drags and pinches, raised as events in screen pixels.
 using System;
 using UnityEngine;
 
@@ -7,8 +7,6 @@ public class TouchInputController : MonoBehaviour
 {
     /// <summary>How far (pixels) a finger may move before a touch becomes a drag.</summary>
     private const float DragThreshold = 10f;
-    /// <summary>A second click within this time (seconds) is a double click.</summary>
-    private const float DoubleClickTime = 0.3f;
 
     public event Action<Vector3, bool> OnInputClick;
     public event Action<Vector3> OnDragStart;
@@ -28,7 +26,6 @@ public class TouchInputController : MonoBehaviour
     private float pinchStartDistance;
     private Vector3 lastPinchCenter;
     private float lastPinchDistance;
-    private float lastClickTime = -1f;
 
     private void Update()
     {
@@ -37,31 +34,18 @@ public class TouchInputController : MonoBehaviour
         Vector3 p0 = Vector3.zero, p1 = Vector3.zero;
         bool lifted = false;
         Vector3 liftPosition = Vector3.zero;
-        if (Input.touchCount > 0)
+        for (int i = 0; i < Input.touchCount; i++)
         {
-            for (int i = 0; i < Input.touchCount; i++)
+            Touch touch = Input.GetTouch(i);
+            Vector3 pos = new Vector3(touch.position.x, touch.position.y, 0f);
+            if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
             {
-                Touch touch = Input.GetTouch(i);
-                Vector3 pos = new Vector3(touch.position.x, touch.position.y, 0f);
-                if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
-                {
-                    lifted = true;
-                    liftPosition = pos;
-                    continue;
-                }
-                if (count == 0) p0 = pos; else if (count == 1) p1 = pos;
-                count++;
+                lifted = true;
+                liftPosition = pos;
+                continue;
             }
-        }
-        else if (Input.GetMouseButton(0))
-        {
-            p0 = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0f);
-            count = 1;
-        }
-        else if (isFingerDown && Input.GetMouseButtonUp(0))
-        {
-            lifted = true;
-            liftPosition = new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0f);
+            if (count == 0) p0 = pos; else if (count == 1) p1 = pos;
+            count++;
         }
 
         if (count >= 2)
@@ -129,10 +113,8 @@ public class TouchInputController : MonoBehaviour
                 OnDragStop(lastPosition, momentum);
             return;
         }
-        bool isDoubleClick = lastClickTime >= 0f && Time.time - lastClickTime <= DoubleClickTime;
-        lastClickTime = isDoubleClick ? -1f : Time.time;
         if (OnInputClick != null)
-            OnInputClick(lastPosition, isDoubleClick);
+            OnInputClick(lastPosition, false);
     }
 
     // The followed finger is at pos: a drag starts once it left the threshold, and goes on while it moves.

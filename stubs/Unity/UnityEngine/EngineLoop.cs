@@ -119,7 +119,6 @@ namespace UnityEngine
             frameCount = 0;
             Time.time = 0;
             Input.SetTouches();
-            Input.SetMouse(Vector3.zero, false);
             Input.EndFrame();
         }
 

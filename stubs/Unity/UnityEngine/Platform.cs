@@ -60,7 +60,6 @@ namespace UnityEngine
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
         public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static void SetString(string key, string value) { prefs[key] = value; }
         internal static void Clear() { prefs.Clear(); }
     }
 
