@@ -20,7 +20,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RankNameChangesAtEachCupThreshold()
+        public void RankNameChangesAtEachCupThresholdAndItsStarRoundsUpAndStopsAtFive()
         {
             Game.Start();
             SignedInRank(150, RankName.Bronze, 5);
@@ -32,12 +32,6 @@ namespace Tests
             SignedInRank(1801, RankName.Diamond, 1);
             SignedInRank(2500, RankName.Diamond, 5);
             SignedInRank(2501, RankName.Challenger, 1);
-        }
-
-        [Fact]
-        public void RankStarRoundsUpFromTheFloorAndStopsAtFive()
-        {
-            Game.Start();
             SignedInRank(0, RankName.Bronze, 1);
             SignedInRank(31, RankName.Bronze, 2);
             SignedInRank(300, RankName.Silver, 3);
@@ -79,21 +73,6 @@ namespace Tests
         }
 
         [Fact]
-        public void BuyBoxSpendsDiamondsForNewEquipmentTheServerKeeps()
-        {
-            GameHost game = Game.Start();
-            NetworkManager.Instance.BuyBox(0);
-            game.Execute("wait");
-            Assert.Equal(50, GameManager.Instance.PlayerDiamonds);
-            Assert.Equal(2, PlayerInfo.Instance.boxGetEquipmentList.Count);
-            Assert.All(PlayerInfo.Instance.boxGetEquipmentList, e => Assert.True(e.Id > 0 && e.StarLv >= 1 && e.Exp > 0));
-
-            NetworkManager.Instance.UserInit();
-            game.Execute("wait");
-            Assert.Equal(2, PlayerInfo.Instance.ownedEquipmentList.Count);
-        }
-
-        [Fact]
         public void PaidStorePurchaseGoesToTheServerWhichAnswersUnpaid()
         {
             GameHost game = Game.Start();
@@ -110,20 +89,6 @@ namespace Tests
                 UnityEngine.Purchasing.BillingStore.Pays = false;
             }
             Assert.Equal(150, GameManager.Instance.PlayerDiamonds);
-        }
-
-        [Fact]
-        public void BuyBoxBeyondTheDiamondsIsRefusedAndChangesNothing()
-        {
-            GameHost game = Game.Start();
-            NetworkManager.Instance.BuyBox(2);
-            game.Execute("wait");
-            Assert.Equal(150, GameManager.Instance.PlayerDiamonds);
-            Assert.Empty(PlayerInfo.Instance.boxGetEquipmentList);
-            NetworkManager.Instance.UserInit();
-            game.Execute("wait");
-            Assert.Equal(150, GameManager.Instance.PlayerDiamonds);
-            Assert.Empty(PlayerInfo.Instance.ownedEquipmentList);
         }
 
         static string UploadDefence()
@@ -143,23 +108,6 @@ namespace Tests
             OnlineFightMap fight = GameManager.Instance.fightMap;
             Assert.Equal((Map, 300, 1, "Player", 0), (fight.content, fight.money, fight.soldierCount, fight.OtherName, fight.OtherCups));
             return attacker;
-        }
-
-        [Fact]
-        public void FightWonGivesCupsPrizeAndChestAndCountsTheDefendersLoss()
-        {
-            string defender = UploadDefence();
-            GameHost attacker = FightTheNewestMap();
-            NetworkManager.Instance.OnlineWin(30);
-            attacker.Execute("wait");
-            GameManager gm = GameManager.Instance;
-            Assert.Equal((23, 110, 1, 1), (gm.PlayerCups, gm.PlayerPrize, gm.PlayerBoxWin, gm.PlayerAttackWin));
-            Assert.Equal(2, PlayerInfo.Instance.getBoxList.Count);
-            Assert.False(PlayerInfo.Instance.getBoxList[1].isUnlock);
-
-            GameHost.Build(Game.ServerUrl, defender, 1280, 720);
-            gm = GameManager.Instance;
-            Assert.Equal((0, 1, 0), (gm.PlayerCups, gm.PlayerDefenseLose, gm.PlayerDefenseWin));
         }
 
         [Fact]

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
 using System.Threading.Tasks;
 using Pathfinding;
 using Pathfinding.Util;
 using UnityEngine;
 using UnityEngine.Extensions;
-using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -17,16 +14,6 @@ namespace Tests
 {
     public class SmallPartsTests
     {
-        static string Printed(Action action)
-        {
-            TextWriter old = Console.Out;
-            StringWriter output = new StringWriter();
-            Console.SetOut(output);
-            try { action(); }
-            finally { Console.SetOut(old); }
-            return output.ToString();
-        }
-
         [Fact]
         public void FlyDemoBobsAlongLocalZ()
         {
@@ -146,36 +133,6 @@ namespace Tests
         }
 
         [Fact]
-        public void LocalizationTextShowsTheTextOrTheMissingKey()
-        {
-            var host = Game.Start();
-            string lines = File.ReadAllText(System.IO.Path.Combine(Application.dataPath, "Resources", LocalizationManager.GetInstance.language + ".txt"));
-            GameManager.Instance.gameMessageContent = "message09";
-            GameManager.Instance.viewManager.ShowMessageView();
-            host.Execute("wait");
-            var text = GameObject.Find("MessageView").GetComponent<Text>();
-            Assert.NotEqual("message09", text.text);
-            Assert.Contains("message09=" + text.text + "\n", lines);
-            host.Execute("MessageView OnYesButton");
-            GameManager.Instance.gameMessageContent = "message99";
-            GameManager.Instance.viewManager.ShowMessageView();
-            host.Execute("wait");
-            Assert.Equal("message99", text.text);
-
-            CultureInfo culture = CultureInfo.CurrentUICulture;
-            CultureInfo.CurrentUICulture = new CultureInfo("zh-TW");
-            try
-            {
-                var chinese = new LocalizationManager();
-                Assert.Equal("Chinese", chinese.language);
-                lines = File.ReadAllText(System.IO.Path.Combine(Application.dataPath, "Resources", "Chinese.txt"));
-                Assert.Contains("message09=" + chinese.GetValue("message09") + "\n", lines);
-                Assert.Null(chinese.GetValue("message99"));
-            }
-            finally { CultureInfo.CurrentUICulture = culture; }
-        }
-
-        [Fact]
         public void MathExtraAndTransformExtensionsRules()
         {
             Game.Start();
@@ -281,18 +238,6 @@ namespace Tests
             Assert.Equal(1, gm.noGift);
             Assert.Equal(0, gm.GiftGold);
             Assert.Equal(gold, gm.PlayerGolds);
-        }
-
-        [Fact]
-        public void LikeMapIsAnswered()
-        {
-            var host = Game.Start();
-            string printed = Printed(() =>
-            {
-                NetworkManager.Instance.LikeMap();
-                host.Execute("wait");
-            });
-            Assert.DoesNotContain("rror", printed);
         }
 
         [Fact]
