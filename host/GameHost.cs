@@ -332,14 +332,12 @@ namespace Host
 
         // ------------------------------------------------------------ touches and pointer events
 
-        static Touch Finger(int id, Vector2 position, Vector2 delta, TouchPhase phase)
+        static Touch Finger(int id, Vector2 position, TouchPhase phase)
         {
             Touch t = new Touch();
             t.fingerId = id;
             t.position = position;
-            t.deltaPosition = delta;
             t.phase = phase;
-            t.tapCount = 1;
             return t;
         }
 
@@ -353,8 +351,8 @@ namespace Host
         void Tap(float x, float y)
         {
             Vector2 p = new Vector2(x, y);
-            Touches(Finger(0, p, Vector2.zero, TouchPhase.Began));
-            Touches(Finger(0, p, Vector2.zero, TouchPhase.Ended));
+            Touches(Finger(0, p, TouchPhase.Began));
+            Touches(Finger(0, p, TouchPhase.Ended));
             Touches();
             Settle();
         }
@@ -365,10 +363,10 @@ namespace Host
         {
             Vector2 from = new Vector2(x1, y1);
             Vector2 step = new Vector2((x2 - x1) / Steps, (y2 - y1) / Steps);
-            Touches(Finger(0, from, Vector2.zero, TouchPhase.Began));
+            Touches(Finger(0, from, TouchPhase.Began));
             for (int i = 1; i <= Steps; i++)
-                Touches(Finger(0, from + step * i, step, TouchPhase.Moved));
-            Touches(Finger(0, from + step * Steps, Vector2.zero, TouchPhase.Ended));
+                Touches(Finger(0, from + step * i, TouchPhase.Moved));
+            Touches(Finger(0, from + step * Steps, TouchPhase.Ended));
             Touches();
             Settle();
         }
@@ -378,14 +376,14 @@ namespace Host
             Vector2 center = new Vector2(Screen.width / 2f, Screen.height / 2f);
             float step = (d2 - d1) / Steps;
             Vector2 half = new Vector2(d1 / 2f, 0);
-            Touches(Finger(0, center - half, Vector2.zero, TouchPhase.Began), Finger(1, center + half, Vector2.zero, TouchPhase.Began));
+            Touches(Finger(0, center - half, TouchPhase.Began), Finger(1, center + half, TouchPhase.Began));
             for (int i = 1; i <= Steps; i++)
             {
                 half = new Vector2((d1 + step * i) / 2f, 0);
-                Touches(Finger(0, center - half, new Vector2(-step / 2f, 0), TouchPhase.Moved),
-                        Finger(1, center + half, new Vector2(step / 2f, 0), TouchPhase.Moved));
+                Touches(Finger(0, center - half, TouchPhase.Moved),
+                        Finger(1, center + half, TouchPhase.Moved));
             }
-            Touches(Finger(0, center - half, Vector2.zero, TouchPhase.Ended), Finger(1, center + half, Vector2.zero, TouchPhase.Ended));
+            Touches(Finger(0, center - half, TouchPhase.Ended), Finger(1, center + half, TouchPhase.Ended));
             Touches();
             Settle();
         }
