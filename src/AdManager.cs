@@ -57,6 +57,11 @@ public class AdManager : MonoBehaviour
     {
 
     }
+
+    void OnDestroy()
+    {
+        RewardBasedVideoAd.Instance.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
+    }
     //adMob 전면 광고 요청
     public void RequestAdmob()
     {

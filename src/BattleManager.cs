@@ -81,6 +81,7 @@ public class BattleManager : MonoBehaviour
 
         retObj.GetComponent<GameUnit>().team = team;
         retObj.GetComponent<GameUnit>().unitID = ut;
+        retObj.GetComponent<GameUnit>().level = level;
 
         return retObj;
     }
@@ -126,6 +127,8 @@ public class BattleManager : MonoBehaviour
 
 
         GameObject retObj = CreateUnit((UnitType)unitID, team, level);
+        if (retObj == null)
+            return false;
 
         AllUnits.Add(retObj.GetComponent<GameUnit>());
 
@@ -134,7 +137,7 @@ public class BattleManager : MonoBehaviour
         UnitySingleton<GameManager>.Instance.MapUnits.Add(p, retObj.GetComponent<GameUnit>());
 
 
-        return false;
+        return true;
     }
 
     float[] timeloops = new float[7];

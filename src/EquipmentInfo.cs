@@ -77,8 +77,8 @@ public class Equipment
 
         // Each pass raises the level once and scales the stats by the ratio of the new and old
         // level factors, so the level bonus is never compounded. StarLv must be at least 1, and lv
-        // must stay below 20 or the table lookups overflow.
-        while (exp > Convert.ToInt32(EquipmentValue.StarLvExpValue[this.StarLv - 1] * EquipmentValue.LvExpValue[lv]))
+        // stops at 19: LvExpValue[lv], read here and by the experience sliders, ends at index 19.
+        while (lv < EquipmentValue.LvExpValue.Length - 1 && exp > Convert.ToInt32(EquipmentValue.StarLvExpValue[this.StarLv - 1] * EquipmentValue.LvExpValue[lv]))
         {
             // Divide out the old level factor and apply the new one (level n has LvAValue[n - 1]):
             // from lv 1 to lv 2, health 10 / 1.0 * 1.1 = 11.
@@ -98,7 +98,7 @@ public class Equipment
         this.Exp = exp;
         // Same threshold loop as preExpUp, but it writes to this object. The stored Exp is the
         // caller's total, not a sum added here.
-        while (this.Exp > Convert.ToInt32(EquipmentValue.StarLvExpValue[this.StarLv - 1] * EquipmentValue.LvExpValue[this.Lv]))
+        while (this.Lv < EquipmentValue.LvExpValue.Length - 1 && this.Exp > Convert.ToInt32(EquipmentValue.StarLvExpValue[this.StarLv - 1] * EquipmentValue.LvExpValue[this.Lv]))
         {
             this.Health = this.Health / EquipmentValue.LvAValue[this.Lv - 1] * EquipmentValue.LvAValue[this.Lv];
             this.Attack = this.Attack / EquipmentValue.LvAValue[this.Lv - 1] * EquipmentValue.LvAValue[this.Lv];

@@ -427,10 +427,10 @@ public class GameManager : UnitySingleton<GameManager> {
     private void InputControllerOnDragStart(Vector3 dragPosStart)
     {
         
+        dragLastPosition = dragPosStart;
         if (gameState != GameState.Plot)
             return;
         dragGamepad(dragPosStart);
-        dragLastPosition = dragPosStart;
     }
 
     private Vector3 dragLastPosition;
@@ -808,9 +808,8 @@ public class GameManager : UnitySingleton<GameManager> {
             Maps maps = new Maps();
             maps.x = (int)key.x;
             maps.y = (int)key.y;
-            // The unit level is not written here or in SaveMapJson, so reloaded units get level 0
-            // from JsonUtility's default.
             maps.id = (int)MapUnits[key].unitID;
+            maps.level = MapUnits[key].level;
             json.map.Add(maps);
         }
         string content = JsonUtility.ToJson(json);
@@ -834,6 +833,7 @@ public class GameManager : UnitySingleton<GameManager> {
             maps.x = (int)key.x;
             maps.y = (int)key.y;
             maps.id = (int)MapUnits[key].unitID;
+            maps.level = MapUnits[key].level;
             json.map.Add(maps);
         }
         string content = JsonUtility.ToJson(json);
@@ -1064,11 +1064,10 @@ public class GameManager : UnitySingleton<GameManager> {
 
         if(victorTeam == 0)
         {
-            // Team 0 scores above 35 are lowered to 25, while scores between 25 and 35 pass
-            // through unchanged. Team 1 is capped at 30.
+            // Team 0 scores are capped at 35 and team 1 scores at 30.
             if (remain > 35)
             {
-                remain = 25;
+                remain = 35;
             }
         }else if(remain > 30)
         {
@@ -1292,7 +1291,7 @@ public class GameManager : UnitySingleton<GameManager> {
                 break;
             case RankName.Challenger:
                 cups = cups - 2500;
-                star = cups / 150 + (((cups % 150) == 0) ? 0 : 1);
+                star = cups / 500 + (((cups % 500) == 0) ? 0 : 1);
                 break;
 
             default:

@@ -72,11 +72,11 @@ public class JoyStick :MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 
     public float GetHorizontal()
     {
-        return Rtransform.position.x - origin.x;
+        return Rtransform.anchoredPosition.x - origin.x;
     }
     public float GetVertical()
     {
-        return Rtransform.position.y - origin.y;
+        return Rtransform.anchoredPosition.y - origin.y;
     }
     public void OnPointerDown(PointerEventData eventData)
     {

@@ -589,7 +589,7 @@ public class MainView : MonoBehaviour {
 			GameManager.Instance.gameMessageContent = "防守成功" + GameManager.Instance.PlayerDefenseWin + "次；防守失败" + GameManager.Instance.PlayerDefenseLose + "次；奖杯变化为" + cups;
 		} else {
 			GameManager.Instance.gameMessageContent = "DefenseWin:" + GameManager.Instance.PlayerDefenseWin + ";" +
-				"DefenseLose:" + GameManager.Instance.PlayerDefenseLose +
+				"DefenseLose:" + GameManager.Instance.PlayerDefenseLose + ";" +
 				"Cups:" + cups;
 		}
 		GameManager.Instance.viewManager.ShowMessageView ();

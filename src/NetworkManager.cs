@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public class NetworkManager : Singleton<NetworkManager> {
 
-	public string ServerBaseUrl = "http://bt2.game.example/";
+	public string ServerBaseUrl = "https://bt2.game.example/";
 
 	public const int CLIENT_VERSION = 1;
 
@@ -189,12 +189,15 @@ public class NetworkManager : Singleton<NetworkManager> {
                 UnitySingleton<GameManager>.Instance.OnUserInit(true);
                 break;
 			case 1://非法用户
-
+				UnitySingleton<GameManager>.Instance.OnUserInit(false);
 				break;
 			case 2://client 版本低
-
+				UnitySingleton<GameManager>.Instance.OnUserInit(false);
 				break;
 			}
+		}, ex => {
+			Debug.Log("user init error:"+text);
+			UnitySingleton<GameManager>.Instance.OnUserInit(false);
 		});
 		} catch(Exception ) {
 			Debug.Log("user init error:"+text);

@@ -207,6 +207,7 @@ public class TerrainGrid : MonoBehaviour
         }
         centerCell.Clear();
         // A fresh mesh replaces the current one, discarding any changes made to it since creation.
+        Destroy(go_Grids[gridID].GetComponent<MeshFilter>().mesh);
         go_Grids[gridID].GetComponent<MeshFilter>().mesh = CreateMesh();
     }
 

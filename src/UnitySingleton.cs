@@ -28,10 +28,15 @@ public class UnitySingleton<T> : MonoBehaviour where T : Component
 
     public virtual void Awake()
     {
-        // Every instance persists across loads, but only the first to Awake is registered.
-        DontDestroyOnLoad(gameObject);
+        // The first instance to Awake is registered and persists across loads; a later one is
+        // destroyed.
         if (_Instance == null)
+        {
             _Instance = this as T;
+            DontDestroyOnLoad(gameObject);
+        }
+        else if (_Instance != this)
+            Destroy(gameObject);
     }
 
     private void Start()

@@ -48,6 +48,7 @@ namespace Tests
             g.Execute("wait 0.5");
             Assert.True(Shown("BattleView"));
             g.Execute("GameManager StartPlot");
+            Assert.False(BattleManager.Active.AddUnits(9, 0, new Vector2(39, 22), 0));   // no prefab for id 9
             g.Execute("set GameManager CurrentUnit 26");
             g.Execute("tap 515 420");
             g.Execute("tap 382 360");

@@ -146,11 +146,14 @@ namespace Tests
             Vector3 p = Cam.position;
             float t = Time.time;
             g.Execute("pointer Canvas/BattleView/JoyStick drag 450 550");   // knob (300, 400): input (0.6, 0.8)
+            JoyStick knob = GameObject.Find("Canvas/BattleView/JoyStick").GetComponent<JoyStick>();
+            Assert.Equal((300f, 400f), (knob.GetHorizontal(), knob.GetVertical()));
             g.Execute("wait 1");
             float s = 0.8f * 0.02f * (float)Math.Round((Time.time - t) / 0.02f);
             Vector3 moved = (right * 0.6f + forward * 0.8f) * s;
             Near(new Vector3(p.x + moved.x, p.y, p.z + moved.z), Cam.position);   // not in a fight: level
             g.Execute("pointer Canvas/BattleView/JoyStick up 450 550");
+            Assert.Equal((0f, 0f), (knob.GetHorizontal(), knob.GetVertical()));
             p = Cam.position;
             g.Execute("wait 1");
             Near(p, Cam.position);

@@ -65,11 +65,19 @@ namespace Tests
             Assert.Equal(1, gm.MapID);
             Assert.NotNull(GameObject.Find("scene01(Clone)"));
 
-            GameHost.Build(Game.ServerUrl, SystemInfo.deviceUniqueIdentifier, 1280, 720);
+            GameHost g = GameHost.Build(Game.ServerUrl, SystemInfo.deviceUniqueIdentifier, 1280, 720);
             Assert.False(GameManager.Instance.isNewPlayer);
             box = Assert.Single(PlayerInfo.Instance.getBoxList);
             Assert.Equal(30, box.CountDown);
             Assert.True(box.isUnlock);
+
+            // a second PlayerInfo, as a scene loaded again would bring, goes; the first stays
+            PlayerInfo first = PlayerInfo.Instance;
+            GameObject again = new GameObject("PlayerInfo");
+            again.AddComponent<PlayerInfo>();
+            g.Execute("wait");
+            Assert.True(again == null);
+            Assert.Same(first, PlayerInfo.Instance);
         }
 
         [Fact]

@@ -70,6 +70,13 @@ namespace Tests
 
             item.EquipLvUp(exp);
             Assert.Equal((exp, lv, health, attack, defense), (item.Exp, item.Lv, item.Health, item.Attack, item.Defense));
+
+            // level 19 is the last: the tables end there
+            Equipment top = new Equipment { StarLv = 1, Lv = 19, Exp = 101000, Health = 3 };
+            top.preExpUp(new Equipment { StarLv = 1, Exp = 1000 }, out exp, out lv, out health, out attack, out defense);
+            Assert.Equal((19, 3f), (lv, health));
+            top.EquipLvUp(exp);
+            Assert.Equal((102000, 19), (top.Exp, top.Lv));
         }
 
         [Fact]

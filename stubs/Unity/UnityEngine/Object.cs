@@ -86,12 +86,16 @@ namespace UnityEngine
         /// <summary>Destroys obj at the end of the frame (OnDisable, OnDestroy).</summary>
         public static void Destroy(Object obj) { Destroy(obj, 0); }
 
-        /// <summary>Destroys obj, a GameObject (the scripts destroy no other kind), at the end of the first frame
-        /// that is t seconds of game time from now.</summary>
+        /// <summary>Destroys obj, a GameObject, at the end of the first frame that is t seconds of game time
+        /// from now; an asset (a Mesh: the only other kind the scripts destroy) at once.</summary>
         public static void Destroy(Object obj, float t)
         {
-            if (!Dead(obj))
-                EngineLoop.pendingDestroys.Add(((GameObject)obj, EngineLoop.Now + t));
+            if (Dead(obj))
+                return;
+            if (obj is GameObject go)
+                EngineLoop.pendingDestroys.Add((go, EngineLoop.Now + t));
+            else
+                obj.destroyed = true;
         }
 
         public static void DontDestroyOnLoad(Object target) { }
