@@ -2,8 +2,8 @@ using UnityEngine;
 
 
 /// <summary>
-/// Attack interval shrinks each call by one percent of the interval held at the first call, floored
-/// at 0.5.
+/// Attack interval shrinks each attack by one percent of the interval held at the first attack,
+/// floored at 0.5.
 /// </summary>
 public class AttSpeedUpUnit: GameUnit {
 	private int attackCounts;
@@ -11,17 +11,6 @@ public class AttSpeedUpUnit: GameUnit {
 
 	protected override void Attack(float dt)
     {
-		// The base is captured once, so steps stay equal: base 2.0 loses 0.02 per call and reaches
-		// the 0.5 floor after 75 calls.
-		if(++attackCounts ==1)
-		{
-			oldAttackInterval=this.AttackInterval;
-		}
-		this.AttackInterval-=oldAttackInterval*0.01f;
-		if(this.AttackInterval<0.5)
-		{
-			this.AttackInterval=0.5f;
-		}
         if (state != UnitState.Attack) return;
         if (target == null)
         {
@@ -39,6 +28,17 @@ public class AttSpeedUpUnit: GameUnit {
         mAttackTime -= dt;
         if (mAttackTime < 0)
         {
+			// The base is captured at the first attack, so steps stay equal: base 2.0 loses 0.02 per
+			// attack and reaches the 0.5 floor after 75 attacks.
+			if(++attackCounts ==1)
+			{
+				oldAttackInterval=this.AttackInterval;
+			}
+			this.AttackInterval-=oldAttackInterval*0.01f;
+			if(this.AttackInterval<0.5)
+			{
+				this.AttackInterval=0.5f;
+			}
             // Adding the interval keeps any overshoot below zero, so the average attack rate holds
             // across frames.
             mAttackTime += AttackInterval;

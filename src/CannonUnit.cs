@@ -21,7 +21,7 @@ public class CannonUnit: GameUnit {
 	private void LaunchBullet(GameUnit targPars,Vector3 launchPoint1,bool isCosmetic){
 		string prefilepath="Prefabs/ammunition/Bullet";
 		GameObject beam =  Resources.Load(prefilepath,  typeof(GameObject)) as GameObject;
-		Quaternion quat = new Quaternion (0.0f, 0.0f, 0.0f, 0.0f);
+		Quaternion quat = Quaternion.identity;
 		
 		float targetLP=targPars.transform.position.x-this.transform.position.x; 
         // The x offset is mirrored for teams other than 0, y is kept and z is zeroed.

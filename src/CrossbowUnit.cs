@@ -29,7 +29,7 @@ public class CrossbowUnit: GameUnit {
 	private void LaunchArrow(GameUnit targPars,Vector3 launchPoint1,bool isCosmetic){
 		string prefilepath="Prefabs/ammunition/CrossBowArrow";
 		GameObject beam =  Resources.Load(prefilepath,  typeof(GameObject)) as GameObject;
-		Quaternion quat = new Quaternion (0.0f, 0.0f, 0.0f, 0.0f);
+		Quaternion quat = Quaternion.identity;
         // The x offset is mirrored for teams other than 0, y is kept and z is zeroed.
         var vector=new Vector3(team==0?arrowOffset.x:-arrowOffset.x,arrowOffset.y,0);	
         var arrowStartPoint=launchPoint1+vector;	

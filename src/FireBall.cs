@@ -134,12 +134,13 @@ public class FireBall : MonoBehaviour
         y += t * (a * (_curDistance * _curDistance) + b * (_curDistance));
         this._curPos.y = y;
 
-        if(targPars.Life < 0.0001)
+        if(targPars == null || targPars.Life < 0.0001)
         {
             Destroy(this.gameObject);
+            return;
         }
         
-        if ((targPars.transform.position - _curPos).sqrMagnitude - targPars.GetRadius() - 0.01f < distance + 0.01f)
+        if ((targPars.transform.position - _curPos).magnitude - targPars.GetRadius() - 0.01f < distance + 0.01f)
         {
             _isFiring = false;
             // damage target

@@ -25,7 +25,7 @@ public class NinjaUnit : GameUnit
     {
         var path = "Prefabs/ammunition/MatrixPars";
         var o = Resources.Load(path, typeof(GameObject)) as GameObject;
-        var quaternion = new Quaternion(0, 0, 0, 0);
+        var quaternion = Quaternion.identity;
         var launchPoint = launchPoint1 + arrowOffset;
         var GO = Instantiate(o, launchPoint, quaternion, GameManager.Instance.Weapons.transform);
         var npars = GO.GetComponent<FireBall>();

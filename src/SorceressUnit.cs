@@ -26,7 +26,7 @@ public class SorceressUnit : GameUnit
         if (targPars == null) return;
         var path = "Prefabs/ammunition/Fireball";
         var o = Resources.Load(path, typeof(GameObject)) as GameObject;
-        var quaternion = new Quaternion(0, 0, 0, 0);
+        var quaternion = Quaternion.identity;
         // The x offset is mirrored for teams other than 0, and z is dropped. An arrowOffset of
         // (0.5, 1, 2) on team 1 gives (-0.5, 1, 0).
         var launchPoint = new Vector3(team == 0 ? arrowOffset.x : -arrowOffset.x, arrowOffset.y, 0) + launchPoint1;

@@ -303,7 +303,7 @@ public class Team : MonoBehaviour
             UnitySingleton<GameManager>.Instance.gameState = GameState.Over;
             return;
         }
-        if (targets.Count > 0)
+        if (targets.Count > 0 && targetsKD != null)
         {
             for (int i = 0; i < attackers.Count; i++)
             {

@@ -136,6 +136,13 @@ namespace Tests
                 picked.Add(raider.target);
             }
             Assert.Equal(4, picked.Count);
+
+            // no enemy left that can be hurt: the side has won, and it has no tree to look targets up in
+            Team left = BattleManager.Active.GetTeam(0);
+            foreach (GameUnit u in left.targets) u.isHurt = false;
+            left.Rebuild();
+            left.FindTargets();
+            Assert.Equal((GameState.Over, 0), (Gm.gameState, Gm.victorTeam));
         }
 
         [Fact]
@@ -254,6 +261,23 @@ namespace Tests
             g.Execute("wait 1.2");
             Assert.Empty(Gm.Weapons.GetComponentsInChildren<FireBall>());
             Assert.InRange(giant.Life, giant.MaxLife - 30 * 1.5f + 8, giant.MaxLife - 22 + 8);
+
+            // the next ball, slowed to steps of 0.02, hits once it is 0.22 from the giant's body
+            ball = null;
+            while (ball == null) { g.Execute("wait"); ball = Gm.Weapons.GetComponentsInChildren<FireBall>().FirstOrDefault(); }
+            ball.speed = 1;
+            float reach = 0;
+            while (ball != null) { reach = (ball.transform.position - giant.transform.position).magnitude - giant.GetRadius(); g.Execute("wait"); }
+            Assert.InRange(reach, 0.22f, 0.25f);
+
+            // a ball whose target died on the way does no harm
+            ball = null;
+            while (ball == null) { g.Execute("wait"); ball = Gm.Weapons.GetComponentsInChildren<FireBall>().FirstOrDefault(); }
+            ball.distance = 100;   // in reach at its next step
+            giant.Life = 0;
+            g.Execute("wait");
+            Assert.True(ball == null);
+            Assert.Equal(0, giant.Life);
         }
 
         [Fact]
@@ -272,10 +296,10 @@ namespace Tests
             g.Execute("GameManager StartGame");
             g.Execute("wait 0.1");
             Assert.Equal(zombie.MaxLife - 15, zombie.Life);
-            Assert.InRange(berserker.AttackInterval, 1.5f, 1.99f);
+            Assert.Equal(1.98f, berserker.AttackInterval, 3);   // one attack so far
             g.Execute("wait 2.5");
             Assert.Equal(zombie.MaxLife, zombie.Life);
-            Assert.Equal(0.5f, berserker.AttackInterval);
+            Assert.Equal(1.96f, berserker.AttackInterval, 3);   // a second one, 1.98 s later
         }
 
         [Fact]
