@@ -244,6 +244,14 @@ namespace Tests
             Assert.Equal(interval, giant.AttackInterval);
         }
 
+        /// <summary>Runs frames until a projectile is in flight, and gives it.</summary>
+        static FireBall NextBall(GameHost g)
+        {
+            FireBall ball = null;
+            while (ball == null) { g.Execute("wait"); ball = Gm.Weapons.GetComponentsInChildren<FireBall>().FirstOrDefault(); }
+            return ball;
+        }
+
         [Fact]
         public void FarAttackerHitsThroughFireBall()
         {
@@ -263,16 +271,14 @@ namespace Tests
             Assert.InRange(giant.Life, giant.MaxLife - 30 * 1.5f + 8, giant.MaxLife - 22 + 8);
 
             // the next ball, slowed to steps of 0.02, hits once it is 0.22 from the giant's body
-            ball = null;
-            while (ball == null) { g.Execute("wait"); ball = Gm.Weapons.GetComponentsInChildren<FireBall>().FirstOrDefault(); }
+            ball = NextBall(g);
             ball.speed = 1;
             float reach = 0;
             while (ball != null) { reach = (ball.transform.position - giant.transform.position).magnitude - giant.GetRadius(); g.Execute("wait"); }
             Assert.InRange(reach, 0.22f, 0.25f);
 
             // a ball whose target died on the way does no harm
-            ball = null;
-            while (ball == null) { g.Execute("wait"); ball = Gm.Weapons.GetComponentsInChildren<FireBall>().FirstOrDefault(); }
+            ball = NextBall(g);
             ball.distance = 100;   // in reach at its next step
             giant.Life = 0;
             g.Execute("wait");
