@@ -26,17 +26,16 @@ public class CrossbowUnit: GameUnit {
 		return true;
 	}
 	
-	private void LaunchArrow(GameUnit targPars,Vector3 launchPoint1,bool isCosmetic){
-		string prefilepath="Prefabs/ammunition/CrossBowArrow";
-		GameObject beam =  Resources.Load(prefilepath,  typeof(GameObject)) as GameObject;
-		Quaternion quat = Quaternion.identity;
+	private void LaunchArrow(GameUnit target,Vector3 launchPoint,bool isCosmetic){
+		string prefabPath="Prefabs/ammunition/CrossBowArrow";
+		GameObject prefab =  Resources.Load(prefabPath,  typeof(GameObject)) as GameObject;
         // The x offset is mirrored for teams other than 0, y is kept and z is zeroed.
-        var vector=new Vector3(team==0?arrowOffset.x:-arrowOffset.x,arrowOffset.y,0);	
-        var arrowStartPoint=launchPoint1+vector;	
-		GameObject weapon = (GameObject)GameObject.Instantiate(beam, arrowStartPoint ,quat, GameManager.Instance.Weapons.transform);
+        var offset=new Vector3(team==0?arrowOffset.x:-arrowOffset.x,arrowOffset.y,0);	
+        var arrowStartPoint=launchPoint+offset;	
+		GameObject weapon = GameObject.Instantiate(prefab, arrowStartPoint ,Quaternion.identity, GameManager.Instance.Weapons.transform);
 		FireBall missile = weapon.GetComponent<FireBall>();
-		missile.attPars=this;
-		missile.targPars=targPars;
+		missile.attacker=this;
+		missile.target=target;
 	}
 	
 	public   IEnumerator WaitAction ()

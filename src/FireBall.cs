@@ -5,9 +5,9 @@ public class FireBall : MonoBehaviour
     [Tooltip("最大X軸旋轉角度")]
     public float rotateX = 5;
     [HideInInspector]
-    public GameUnit attPars;
+    public GameUnit attacker;
     [HideInInspector]
-    public GameUnit targPars;
+    public GameUnit target;
 
     [Tooltip("移动速度")]
     public float speed = 6.0f;
@@ -31,7 +31,7 @@ public class FireBall : MonoBehaviour
 
     private void Start()
     {
-        if (targPars == null)
+        if (target == null)
         {
             Destroy(gameObject);
         }
@@ -39,7 +39,7 @@ public class FireBall : MonoBehaviour
         {
             // The target point is raised by the target's aimOffset, so the projectile aims at the
             // body rather than the pivot.
-            Fire(transform.position, targPars.transform.position + targPars.aimOffset);
+            Fire(transform.position, target.transform.position + target.aimOffset);
         }
         // Destroy is deferred to the end of the frame, so this sound is still created when there
         // is no target.
@@ -71,12 +71,12 @@ public class FireBall : MonoBehaviour
 
         transform.position = start;
         this._curPos = start;
-        Vector3 angels = transform.eulerAngles;
+        Vector3 angles = transform.eulerAngles;
         if (rotateX > 0)
-            angels.x = -rotateX;
-        angels.y = _angleToStop;
-        transform.eulerAngles = angels;
-        _curRotation = angels;
+            angles.x = -rotateX;
+        angles.y = _angleToStop;
+        transform.eulerAngles = angles;
+        _curRotation = angles;
 
         _isFiring = true;
     }
@@ -134,19 +134,19 @@ public class FireBall : MonoBehaviour
         y += t * (a * (_curDistance * _curDistance) + b * (_curDistance));
         this._curPos.y = y;
 
-        if(targPars == null || targPars.Life < 0.0001)
+        if(target == null || target.Life < 0.0001)
         {
             Destroy(this.gameObject);
             return;
         }
         
-        if ((targPars.transform.position - _curPos).magnitude - targPars.GetRadius() - 0.01f < distance + 0.01f)
+        if ((target.transform.position - _curPos).magnitude - target.GetRadius() - 0.01f < distance + 0.01f)
         {
             _isFiring = false;
             // damage target
-            targPars.ApplyDamage(attPars);
-            transform.parent = targPars.transform.Find("body");
-            transform.position = targPars.transform.position + targPars.aimOffset;
+            target.ApplyDamage(attacker);
+            transform.parent = target.transform.Find("body");
+            transform.position = target.transform.position + target.aimOffset;
             Destroy(this.gameObject);
         }
         else

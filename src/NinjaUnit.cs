@@ -21,16 +21,15 @@ public class NinjaUnit : GameUnit
         return true;
     }
 
-    private void LaunchBullet(GameUnit targPars, Vector3 launchPoint1, bool isCosmetic)
+    private void LaunchBullet(GameUnit target, Vector3 launchPoint, bool isCosmetic)
     {
-        var path = "Prefabs/ammunition/MatrixPars";
-        var o = Resources.Load(path, typeof(GameObject)) as GameObject;
-        var quaternion = Quaternion.identity;
-        var launchPoint = launchPoint1 + arrowOffset;
-        var GO = Instantiate(o, launchPoint, quaternion, GameManager.Instance.Weapons.transform);
-        var npars = GO.GetComponent<FireBall>();
-        npars.attPars = this;
-        npars.targPars = targPars;
+        var prefabPath = "Prefabs/ammunition/MatrixPars";
+        var prefab = Resources.Load(prefabPath, typeof(GameObject)) as GameObject;
+        var arrowStartPoint = launchPoint + arrowOffset;
+        var weapon = Instantiate(prefab, arrowStartPoint, Quaternion.identity, GameManager.Instance.Weapons.transform);
+        var missile = weapon.GetComponent<FireBall>();
+        missile.attacker = this;
+        missile.target = target;
     }
 
 

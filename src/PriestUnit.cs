@@ -14,12 +14,12 @@ public class PriestUnit : GameUnit
     protected override GameUnit FindTarget()
     {
         var target = BattleManager.Active.GetTeam(team).attackers[0];
-        foreach (var maxt in BattleManager.Active.GetTeam(team).attackers)
+        foreach (var ally in BattleManager.Active.GetTeam(team).attackers)
         {
-            var t1 = target.Life / target.MaxLife;
-            var t2 = maxt.Life / maxt.MaxLife;
-            if (t1 > t2)
-                target = maxt;
+            var targetRatio = target.Life / target.MaxLife;
+            var allyRatio = ally.Life / ally.MaxLife;
+            if (targetRatio > allyRatio)
+                target = ally;
         }
 
         return target;

@@ -21,19 +21,18 @@ public class SorceressUnit : GameUnit
     /// <summary>
     /// A null target gives no fireball.
     /// </summary>
-    private void LaunchArrow(GameUnit targPars, Vector3 launchPoint1, bool isCosmetic)
+    private void LaunchArrow(GameUnit target, Vector3 launchPoint, bool isCosmetic)
     {
-        if (targPars == null) return;
-        var path = "Prefabs/ammunition/Fireball";
-        var o = Resources.Load(path, typeof(GameObject)) as GameObject;
-        var quaternion = Quaternion.identity;
+        if (target == null) return;
+        var prefabPath = "Prefabs/ammunition/Fireball";
+        var prefab = Resources.Load(prefabPath, typeof(GameObject)) as GameObject;
         // The x offset is mirrored for teams other than 0, and z is dropped. An arrowOffset of
         // (0.5, 1, 2) on team 1 gives (-0.5, 1, 0).
-        var launchPoint = new Vector3(team == 0 ? arrowOffset.x : -arrowOffset.x, arrowOffset.y, 0) + launchPoint1;
-        var GO = Instantiate(o, launchPoint, quaternion, GameManager.Instance.Weapons.transform);
-        var fab = GO.GetComponent<FireBall>();
-        fab.attPars = this;
-        fab.targPars = targPars;
+        var arrowStartPoint = new Vector3(team == 0 ? arrowOffset.x : -arrowOffset.x, arrowOffset.y, 0) + launchPoint;
+        var weapon = Instantiate(prefab, arrowStartPoint, Quaternion.identity, GameManager.Instance.Weapons.transform);
+        var missile = weapon.GetComponent<FireBall>();
+        missile.attacker = this;
+        missile.target = target;
     }
 
     /// <summary>

@@ -263,8 +263,8 @@ namespace Tests
             g.Execute("GameManager StartGame");
             g.Execute("wait 0.4");
             FireBall ball = Gm.Weapons.GetComponentsInChildren<FireBall>().Single();
-            Assert.Same(wizard, ball.attPars);
-            Assert.Same(giant, ball.targPars);
+            Assert.Same(wizard, ball.attacker);
+            Assert.Same(giant, ball.target);
             Assert.Equal(giant.MaxLife, giant.Life);
             g.Execute("wait 1.2");
             Assert.Empty(Gm.Weapons.GetComponentsInChildren<FireBall>());
