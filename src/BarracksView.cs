@@ -317,9 +317,8 @@ public class BarracksView : MonoBehaviour {
             equipmentObject.name = "equipment";
             // Icon tier is StarLv divided by 5, rounded up: stars 1-5 use "_1", 6-10 use "_2", and
             // StarLv 0 gives "_0".
-            string izeStr = (e.StarLv / 5 + (e.StarLv % 5 > 0 ? 1 : 0)).ToString();
-            Sprite equipmentSPrite = new Sprite();
-            equipmentSPrite = Resources.Load("UI/Sprites/equipment/" + e.equipmentType.ToString().ToLower() + "_" + izeStr, typeof(Sprite)) as Sprite;
+            string tierStr = (e.StarLv / 5 + (e.StarLv % 5 > 0 ? 1 : 0)).ToString();
+            Sprite equipmentSprite = Resources.Load("UI/Sprites/equipment/" + e.equipmentType.ToString().ToLower() + "_" + tierStr, typeof(Sprite)) as Sprite;
             equipmentObject.GetComponent<EquipmentInfo>()._equipment = e;
             equipmentObject.GetComponent<EquipmentInfo>().ShowInfo();
             // Entries are placed 216 units apart starting at x = 50, and the content width is set
@@ -379,10 +378,8 @@ public class BarracksView : MonoBehaviour {
             ExpSliderFillImage.overrideSprite = null;
             // Same round-up tier as in the equipment list, so the detail icon and the list icon
             // load the same sprite.
-            string izeStr = (e.StarLv / 5 + (e.StarLv % 5 > 0 ? 1 : 0)).ToString();
-            Sprite eSprite = new Sprite();
-            eSprite = Resources.Load("UI/Sprites/equipment/" + e.equipmentType.ToString().ToLower() + "_" + izeStr, typeof(Sprite)) as Sprite;
-            EquipmentImage.sprite = eSprite;
+            string tierStr = (e.StarLv / 5 + (e.StarLv % 5 > 0 ? 1 : 0)).ToString();
+            EquipmentImage.sprite = Resources.Load("UI/Sprites/equipment/" + e.equipmentType.ToString().ToLower() + "_" + tierStr, typeof(Sprite)) as Sprite;
 
             // Rarity is used directly as an index, so exactly one rarity image is shown, and none
             // if Rarity is outside the array.

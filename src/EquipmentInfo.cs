@@ -219,11 +219,9 @@ public class EquipmentInfo : MonoBehaviour
             Hide();
             return;
         }
-        Sprite sprite = new Sprite();
         // Number of five-star tiers, rounded up. StarLv 7 gives 2 and loads the "_2" sprite.
-        string StarCount = (_equipment.StarLv / 5 + (_equipment.StarLv % 5 > 0 ? 1 : 0)).ToString();
-        sprite = Resources.Load("UI/Sprites/equipment/" + _equipment.equipmentType.ToString().ToLower() + "_" + StarCount, sprite.GetType()) as Sprite;
-        EquipmentImage.overrideSprite = sprite;
+        string tierStr = (_equipment.StarLv / 5 + (_equipment.StarLv % 5 > 0 ? 1 : 0)).ToString();
+        EquipmentImage.overrideSprite = Resources.Load("UI/Sprites/equipment/" + _equipment.equipmentType.ToString().ToLower() + "_" + tierStr, typeof(Sprite)) as Sprite;
         for (int i = 0; i < RarityImage.Length; i++)
         {
             RarityImage[i].SetActive(i == _equipment.Rarity);

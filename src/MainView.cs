@@ -409,8 +409,7 @@ public class MainView : MonoBehaviour {
             } else {
                 Box[i].transform.Find("Time").GetComponent<Text>().text = string.Empty;
             }
-            Sprite s = new Sprite();
-            s = Resources.Load("UI/Sprites/08_" + PlayerInfo.Instance.getBoxList[i].Rarity, s.GetType()) as Sprite;
+            Sprite s = Resources.Load("UI/Sprites/08_" + PlayerInfo.Instance.getBoxList[i].Rarity, typeof(Sprite)) as Sprite;
             Box[i].transform.Find("Image").GetComponent<Image>().sprite = s;
             Box[i].SetActive( true);
         }
@@ -529,8 +528,8 @@ public class MainView : MonoBehaviour {
         // Remaining minutes are rounded up to 15-minute blocks at 4 gems each, e.g. 31 minutes
         // gives 3 blocks, so 12 gems. Elapsed minutes are truncated. Once time has run out the
         // result is 0 or negative.
-        int second = PlayerInfo.Instance.getBoxList[SelectboxID].CountDown - (int)(System.DateTime.UtcNow - PlayerInfo.Instance.getBoxList[SelectboxID].UnlcokTime).TotalMinutes;
-        return (second / 15 + (second % 15 > 0 ? 1 : 0)) * 4;
+        int minutes = PlayerInfo.Instance.getBoxList[SelectboxID].CountDown - (int)(System.DateTime.UtcNow - PlayerInfo.Instance.getBoxList[SelectboxID].UnlcokTime).TotalMinutes;
+        return (minutes / 15 + (minutes % 15 > 0 ? 1 : 0)) * 4;
     }
 
     void OpenBoxByAD() {

@@ -28,17 +28,15 @@ public class OpenBoxView : MonoBehaviour {
             Equipment e = PlayerInfo.Instance.boxGetEquipmentList[0];
             // StarLv is grouped in fives to pick the sprite tier: 7 or 10 gives tier 2, 11 gives
             // tier 3.
-            string starl = (e.StarLv / 5 + (e.StarLv % 5 > 0 ? 1 : 0)).ToString();
-            Sprite s = new Sprite();
-            s = Resources.Load("UI/Sprites/equipment/" + e.equipmentType.ToString().ToLower() + "_" + starl, s.GetType()) as Sprite;
-            EquipmentImage.sprite = s;
+            string tierStr = (e.StarLv / 5 + (e.StarLv % 5 > 0 ? 1 : 0)).ToString();
+            EquipmentImage.sprite = Resources.Load("UI/Sprites/equipment/" + e.equipmentType.ToString().ToLower() + "_" + tierStr, typeof(Sprite)) as Sprite;
             for (int i = 0; i < RarityImage.Length; i++) {
-                RarityImage[i].SetActive(i == (int)e.Rarity);
+                RarityImage[i].SetActive(i == e.Rarity);
             }
             for (int i = 0; i < StarImage.Length; i++) {
                 // Star position within the tier: StarLv 7 gives 7 − 5 − 1 = 1, the second star.
                 // StarLv 10 gives index 4.
-                StarImage[i].SetActive(i == (e.StarLv - ((int)(e.StarLv / 5 + (e.StarLv % 5 > 0 ? 1 : 0)) - 1) * 5 - 1));
+                StarImage[i].SetActive(i == (e.StarLv - ((e.StarLv / 5 + (e.StarLv % 5 > 0 ? 1 : 0)) - 1) * 5 - 1));
             }
             List<string> att = new List<string>();
             List<string> cont = new List<string>();

@@ -51,22 +51,21 @@ public class RankListView : MonoBehaviour {
             Destroy(children[i].gameObject);
         }
         for (int i = 0; i < GameManager.Instance.Toplist.Count; i++) {
-            Sprite s = new Sprite();
-			GameObject gameObject = Instantiate(RankListPrefab, RankListScroll.transform.Find("Viewport/Content"));
+			GameObject row = Instantiate(RankListPrefab, RankListScroll.transform.Find("Viewport/Content"));
 			// The cast binds before the subtraction, so this is the rank one below index. The star
 			// is worked out from the player's cups within that rank.
 			int star = GameManager.Instance.calculatePlayerRankStar((RankName)index -1,GameManager.Instance.Toplist[i].cups);
-			s = Resources.Load("UI/Sprites/37_" + index, s.GetType()) as Sprite;
-			gameObject.transform.Find("Rank").GetComponent<Image>().sprite = s;
-            s = Resources.Load("UI/Sprites/32_" + star, s.GetType()) as Sprite;
-            gameObject.transform.Find("Rank/Star").GetComponent<Image>().sprite = s;
-            gameObject.transform.Find("Rank/Star").GetComponent<Image>().SetNativeSize();
-            gameObject.transform.Find("Num").GetComponent<Text>().text = (i + 1).ToString();
-            gameObject.transform.Find("Name").GetComponent<Text>().text = GameManager.Instance.Toplist[i].name;
-            gameObject.transform.Find("Cups").GetComponent<Text>().text = GameManager.Instance.Toplist[i].cups.ToString();
+			Sprite s = Resources.Load("UI/Sprites/37_" + index, typeof(Sprite)) as Sprite;
+			row.transform.Find("Rank").GetComponent<Image>().sprite = s;
+            s = Resources.Load("UI/Sprites/32_" + star, typeof(Sprite)) as Sprite;
+            row.transform.Find("Rank/Star").GetComponent<Image>().sprite = s;
+            row.transform.Find("Rank/Star").GetComponent<Image>().SetNativeSize();
+            row.transform.Find("Num").GetComponent<Text>().text = (i + 1).ToString();
+            row.transform.Find("Name").GetComponent<Text>().text = GameManager.Instance.Toplist[i].name;
+            row.transform.Find("Cups").GetComponent<Text>().text = GameManager.Instance.Toplist[i].cups.ToString();
             // Rows are placed by hand, 115 units apart, and Content is sized to match so the
             // scroll covers every row.
-            gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -115*i);
+            row.GetComponent<RectTransform>().anchoredPosition = new Vector2(0f, -115*i);
         }
         RankListScroll.transform.Find("Viewport/Content").GetComponent<RectTransform>().sizeDelta = new Vector2(0f, 115f*GameManager.Instance.Toplist.Count);
     }
