@@ -363,7 +363,7 @@ public class GameManager : UnitySingleton<GameManager> {
         // Taps over UI, taps off the board, and taps with no unit selected (CurrentUnit 0) are
         // ignored.
         if (ScreenToWorld(pos, ref mpos) && IsGamemapCoord(mpos) && CurrentUnit != 0) { 
-            int unitID = 0;
+            int level = 0;
             
             // Placement is limited to one half of the board. Level and PVP only allow the left
             // side (x <= 0), and Upload only allows the right side (x >= 0).
@@ -373,7 +373,7 @@ public class GameManager : UnitySingleton<GameManager> {
             {
                 return;
             }
-            AddOrDestroyUnit(mpos, CurrentUnit, unitID);
+            AddOrDestroyUnit(mpos, CurrentUnit, level);
         }
     }
 
@@ -386,7 +386,7 @@ public class GameManager : UnitySingleton<GameManager> {
         }
         if (ScreenToWorld(pos, ref mpos) && IsGamemapCoord(mpos) && CurrentUnit != 0)
         {
-            int unitID = 0;
+            int level = 0;
             Vector2 grids = this.WorldToMap(mpos);
 
             if ((gameModel == GameModel.Level && mpos.x > 0)
@@ -398,7 +398,7 @@ public class GameManager : UnitySingleton<GameManager> {
 
             if (!MapUnits.ContainsKey(grids))
             {
-                AddUnit(mpos, CurrentUnit, unitID);
+                AddUnit(mpos, CurrentUnit, level);
             }
         }
     }
@@ -525,7 +525,7 @@ public class GameManager : UnitySingleton<GameManager> {
             // Keys in units.json must be integer strings, and duplicate ids make Add throw. The
             // map is cleared first so that reloading does not hit duplicates.
             info.id = Int32.Parse(key);
-            info.Name = (string)parse[key]["Name"];
+            info.Name = parse[key]["Name"];
             // The X and Y sizes from the JSON are swapped here. MapToWorld reads ModelSizeX for
             // world x and ModelSizeY for world z, so this swap fixes which footprint axis gets the
             // quarter-cell shift.
@@ -578,21 +578,21 @@ public class GameManager : UnitySingleton<GameManager> {
         {
             return new Vector3(0, 0, 0);
         }
-        float MultX = (float)x * 0.5f;
-        float MultZ = (float)y * 0.5f;
-        int jiaoX = UnitySingleton<GameManager>.Instance.UnitInfoMap[unitID].ModelSizeX;
-        int jiaoZ = UnitySingleton<GameManager>.Instance.UnitInfoMap[unitID].ModelSizeY;
+        float worldX = x * 0.5f;
+        float worldZ = y * 0.5f;
+        int modelSizeX = UnitySingleton<GameManager>.Instance.UnitInfoMap[unitID].ModelSizeX;
+        int modelSizeZ = UnitySingleton<GameManager>.Instance.UnitInfoMap[unitID].ModelSizeY;
 
         // MapToWorld maps grid cell (x, y) to the world point where a unit of this id is placed;
         // each cell is 0.5 world units and the grid origin sits at world (-29.5, 16). Unit id 0
         // always gives the world origin, and any other id must already be in UnitInfoMap or the
         // lookup throws.
-        MultX = MultX - (29.5f - ((jiaoX % 2 == 0) ? 0 : 1) * 0.25f);
+        worldX = worldX - (29.5f - ((modelSizeX % 2 == 0) ? 0 : 1) * 0.25f);
         // Z is flipped so that grid y grows as world z shrinks. For example y = 4 with an even
         // ModelSizeY gives 16 - 2 = 14.
-        MultZ = 16.0f - MultZ - ((jiaoZ % 2 == 0) ? 0 : 1) * 0.25f;
+        worldZ = 16.0f - worldZ - ((modelSizeZ % 2 == 0) ? 0 : 1) * 0.25f;
 
-        return new Vector3(MultX, 0.0f, MultZ);
+        return new Vector3(worldX, 0.0f, worldZ);
     }
 
     public bool IsGamemapCoord(Vector3 pos)
@@ -780,8 +780,7 @@ public class GameManager : UnitySingleton<GameManager> {
             return;
 
         MapUnits.Clear();
-        MapJson json = new MapJson();
-        json = JsonUtility.FromJson<MapJson>(content);
+        MapJson json = JsonUtility.FromJson<MapJson>(content);
         MapID = json.mapID;
         for (int i = 0; i < json.map.Count; i++)
         {
@@ -854,8 +853,7 @@ public class GameManager : UnitySingleton<GameManager> {
         
         if (gameModel == GameModel.PVP) {
             MapUnits.Clear();
-            MapJson json = new MapJson();
-            json = JsonUtility.FromJson<MapJson>(fightMap.content);
+            MapJson json = JsonUtility.FromJson<MapJson>(fightMap.content);
             MapID = json.mapID;
             for (int i = 0; i < json.map.Count; i++)
             {
@@ -872,8 +870,7 @@ public class GameManager : UnitySingleton<GameManager> {
         if (File.Exists(path)) {
             string content = File.ReadAllText(path);
             MapUnits.Clear();
-            MapJson json = new MapJson();
-            json = JsonUtility.FromJson<MapJson>(content);
+            MapJson json = JsonUtility.FromJson<MapJson>(content);
             // The saved map id only replaces the current one in Upload mode. Otherwise the scene
             // chosen by rank in LoadMap stays.
             MapID = gameModel == GameModel.Upload ? json.mapID : MapID;
@@ -907,8 +904,7 @@ public class GameManager : UnitySingleton<GameManager> {
         // 地图信息
         TextAsset textAsset = Resources.Load("Level JSON/Level" + lv) as TextAsset;
         MapUnits.Clear();
-        MapJson json = new MapJson();
-        json = JsonUtility.FromJson<MapJson>(textAsset.ToString());
+        MapJson json = JsonUtility.FromJson<MapJson>(textAsset.ToString());
         MoneyLimit = json.moneyLimit;
         SoliderCountLimit = json.soliderCountLimit;
         OneStarCondintion = json.oneStar;
@@ -1022,7 +1018,7 @@ public class GameManager : UnitySingleton<GameManager> {
             viewManager.ShowRefreshView(true);
             if (victorTeam == 0)
             {
-                NetworkManager.Instance.OnlineWin(GameOverReMain());
+                NetworkManager.Instance.OnlineWin(GameOverRemain());
 
                 // The result view waits for GameOverEvent, which is expected after the server
                 // replies. onGameOver removes this listener again so it does not pile up.
@@ -1030,7 +1026,7 @@ public class GameManager : UnitySingleton<GameManager> {
             }
             else
             {
-                NetworkManager.Instance.OnlineLose(GameOverReMain());
+                NetworkManager.Instance.OnlineLose(GameOverRemain());
 
                 EventManager.StartListening(EventManager.GameOverEvent, onGameOver);
             }
@@ -1040,7 +1036,7 @@ public class GameManager : UnitySingleton<GameManager> {
         m_VerticalVirtualAxis.Update(0f);
     }
 
-    private int GameOverReMain() {
+    private int GameOverRemain() {
         float remain = 0f;
 
         List<Vector2> goList = new List<Vector2>(MapUnits.Keys);
@@ -1091,8 +1087,7 @@ public class GameManager : UnitySingleton<GameManager> {
     public void StartPlot() {
         gameState = GameState.Plot;
         GameManager.Instance.CurrentUnit = 0;
-        String Name = "Plot1-1";
-        AudioManager.Main.PlayBGM(Name, true, true, 0.6f, 0);
+        AudioManager.Main.PlayBGM("Plot1-1", true, true, 0.6f, 0);
 
         isAllowRedPutUnit = true;
         isAllowBluePutUnit = true;
