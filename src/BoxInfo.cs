@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// 宝箱信息. Only one chest unlocks at a time; it can be opened once CountDown minutes have
-/// passed since UnlcokTime.
+/// passed since UnlockTime.
 /// </summary>
 public class BoxInfo {
 
@@ -11,5 +11,5 @@ public class BoxInfo {
     public int timeOver;            //开始解锁后经过的秒数，-1 为未解锁
     public int CountDown;           //解锁需要的分钟数
     public bool isUnlock;           //是否已开始解锁
-    public DateTime UnlcokTime;     //开始解锁的时间 (UTC)
+    public DateTime UnlockTime;     //开始解锁的时间 (UTC)
 }

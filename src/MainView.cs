@@ -250,7 +250,7 @@ public class MainView : MonoBehaviour {
         EventManager.StopListening(EventManager.unLockBoxEvent, onUnlock);
         PlayerInfo.Instance.getBoxList[SelectboxID].isUnlock = true;
         // The unlock timer starts from the client's UTC clock at confirmation, not at the tap.
-        PlayerInfo.Instance.getBoxList[SelectboxID].UnlcokTime = DateTime.UtcNow;
+        PlayerInfo.Instance.getBoxList[SelectboxID].UnlockTime = DateTime.UtcNow;
         UnlockBox.SetActive(false);
         isShowWaitBox = true;
     }
@@ -403,9 +403,9 @@ public class MainView : MonoBehaviour {
         }
         for (int i = 0; i < PlayerInfo.Instance.getBoxList.Count; i++) {
             if (PlayerInfo.Instance.getBoxList[i].isUnlock) {
-                // Remaining seconds = CountDown × 60 minus the seconds since UnlcokTime. At zero
+                // Remaining seconds = CountDown × 60 minus the seconds since UnlockTime. At zero
                 // or below, CountDown returns an empty string and the label stays blank.
-                Box[i].transform.Find("Time").GetComponent<Text>().text = CountDown(PlayerInfo.Instance.getBoxList[i].CountDown * 60 - (int)(System.DateTime.UtcNow - PlayerInfo.Instance.getBoxList[i].UnlcokTime).TotalSeconds);
+                Box[i].transform.Find("Time").GetComponent<Text>().text = CountDown(PlayerInfo.Instance.getBoxList[i].CountDown * 60 - (int)(System.DateTime.UtcNow - PlayerInfo.Instance.getBoxList[i].UnlockTime).TotalSeconds);
             } else {
                 Box[i].transform.Find("Time").GetComponent<Text>().text = string.Empty;
             }
@@ -421,7 +421,7 @@ public class MainView : MonoBehaviour {
     void ShowBox() {
         if (isShowWaitBox) {
             waitOpenBox.SetActive( isShowWaitBox);
-            string time = CountDown(PlayerInfo.Instance.getBoxList[SelectboxID].CountDown * 60 - (int)(System.DateTime.UtcNow - PlayerInfo.Instance.getBoxList[SelectboxID].UnlcokTime).TotalSeconds);
+            string time = CountDown(PlayerInfo.Instance.getBoxList[SelectboxID].CountDown * 60 - (int)(System.DateTime.UtcNow - PlayerInfo.Instance.getBoxList[SelectboxID].UnlockTime).TotalSeconds);
             // An empty time means the timer has run out, so the waiting panel is swapped for the
             // OpenBox panel. While it runs, the gem price is refreshed every frame.
             if (!string.IsNullOrEmpty(time)) {
@@ -528,7 +528,7 @@ public class MainView : MonoBehaviour {
         // Remaining minutes are rounded up to 15-minute blocks at 4 gems each, e.g. 31 minutes
         // gives 3 blocks, so 12 gems. Elapsed minutes are truncated. Once time has run out the
         // result is 0 or negative.
-        int minutes = PlayerInfo.Instance.getBoxList[SelectboxID].CountDown - (int)(System.DateTime.UtcNow - PlayerInfo.Instance.getBoxList[SelectboxID].UnlcokTime).TotalMinutes;
+        int minutes = PlayerInfo.Instance.getBoxList[SelectboxID].CountDown - (int)(System.DateTime.UtcNow - PlayerInfo.Instance.getBoxList[SelectboxID].UnlockTime).TotalMinutes;
         return (minutes / 15 + (minutes % 15 > 0 ? 1 : 0)) * 4;
     }
 

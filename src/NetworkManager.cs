@@ -47,8 +47,7 @@ public class NetworkManager : Singleton<NetworkManager> {
 	public void UserInit() {
 		var postData = new WWWForm();
 		postData.AddField("deviceid", SystemInfo.deviceUniqueIdentifier);
-        string device = "ANDROID";
-		postData.AddField("platform", device);
+		postData.AddField("platform", "ANDROID");
 		postData.AddField("os", SystemInfo.operatingSystem);
 		postData.AddField("country", Application.systemLanguage.ToString());
 
@@ -144,8 +143,8 @@ public class NetworkManager : Singleton<NetworkManager> {
 						targetBox.isUnlock = targetBox.timeOver >= 0;
                         if (targetBox.isUnlock)
 						{
-							targetBox.UnlcokTime = DateTime.UtcNow.AddSeconds(-targetBox.timeOver);
-							Debug.Log(targetBox.UnlcokTime + " " + DateTime.UtcNow + " " + targetBox.timeOver);
+							targetBox.UnlockTime = DateTime.UtcNow.AddSeconds(-targetBox.timeOver);
+							Debug.Log(targetBox.UnlockTime + " " + DateTime.UtcNow + " " + targetBox.timeOver);
 						}
 						if (data ["newbox"].AsInt == 1) {
 							targetBox.isUnlock = true;
@@ -175,13 +174,10 @@ public class NetworkManager : Singleton<NetworkManager> {
                 //重载存档地图
                JSONNode map = data["mapcontent"];
 				if (map != null) {
-					int money = data ["mapmoney"].AsInt;
-					int soldierCount = data ["soldiercount"].AsInt;
-					string content = map.Value;
 					OnlineMap onlineMap = new OnlineMap();
-					onlineMap.content = content;
-					onlineMap.money = money;
-					onlineMap.soldierCount = soldierCount;
+					onlineMap.content = map.Value;
+					onlineMap.money = data ["mapmoney"].AsInt;
+					onlineMap.soldierCount = data ["soldiercount"].AsInt;
 					UnitySingleton<GameManager>.Instance.OnlineMap = onlineMap;
 					UnitySingleton<GameManager>.Instance.OnlineMaps[0] = onlineMap;
 				}
@@ -535,7 +531,7 @@ public class NetworkManager : Singleton<NetworkManager> {
 				int status = data ["status"].AsInt;
 				if (status == 0) {
 					OnlineFightMap fightMap = new OnlineFightMap ();
-					fightMap.OtherName = (string)data ["name"];
+					fightMap.OtherName = data ["name"];
 					fightMap.OtherCups = data ["cups"].AsInt;
 					fightMap.money = data ["money"].AsInt;
 					fightMap.content = data ["map"].Value;
@@ -543,7 +539,7 @@ public class NetworkManager : Singleton<NetworkManager> {
 					fightMap.time = data ["time"].AsInt;
 
 					//获取装备
-					List<Equipment> equipMents = new List<Equipment > ();
+					List<Equipment> equipments = new List<Equipment > ();
 					JSONNode equips = data ["equips"];
 					if (equips != null) {
 						foreach (KeyValuePair<string, JSONNode> pair in equips.AllChilds) {
@@ -561,7 +557,7 @@ public class NetworkManager : Singleton<NetworkManager> {
 							targetEquip.Dodge = pair.Value ["Dodge"].AsFloat;
 							targetEquip.AttributeID = pair.Value ["AttributeID"].AsInt;
 							targetEquip.Exp = pair.Value ["Exp"].AsInt;
-							equipMents.Add (targetEquip);
+							equipments.Add (targetEquip);
 						}
 					}
 
@@ -570,7 +566,7 @@ public class NetworkManager : Singleton<NetworkManager> {
 					if (soldiers != null) {
 						foreach (KeyValuePair<string, JSONNode> pair in soldiers.AllChilds) {
 							int unitID = int.Parse (pair.Key);
-							foreach (Equipment ownedEquip in equipMents) {
+							foreach (Equipment ownedEquip in equipments) {
 								if (ownedEquip.Id == pair.Value ["equip0"].AsInt || ownedEquip.Id == pair.Value ["equip1"].AsInt || ownedEquip.Id == pair.Value ["equip2"].AsInt || ownedEquip.Id == pair.Value ["equip3"].AsInt) {
 									ownedEquip.isWearing = true;
 									ownedEquip.wearUnit = (UnitType)unitID;
@@ -636,8 +632,7 @@ public class NetworkManager : Singleton<NetworkManager> {
 				//这是UI线程
 				int status = data ["status"].AsInt;
 				if (status == 0) {
-					int curGold = data ["gold"].AsInt;
-					UnitySingleton<GameManager>.Instance.PlayerGolds = curGold;
+					UnitySingleton<GameManager>.Instance.PlayerGolds = data ["gold"].AsInt;
                     EventManager.TriggerEvent(EventManager.UserInfoEvent);
                 }
 
@@ -694,8 +689,8 @@ public class NetworkManager : Singleton<NetworkManager> {
 						targetBox.isUnlock = targetBox.timeOver >= 0;
 						if (targetBox.isUnlock)
 						{
-							targetBox.UnlcokTime = DateTime.UtcNow.AddSeconds(-targetBox.timeOver);
-							Debug.Log(targetBox.UnlcokTime);
+							targetBox.UnlockTime = DateTime.UtcNow.AddSeconds(-targetBox.timeOver);
+							Debug.Log(targetBox.UnlockTime);
 						}
 						UnitySingleton<PlayerInfo> .Instance.getBoxList.Add (targetBox);
                         }
@@ -926,8 +921,7 @@ public class NetworkManager : Singleton<NetworkManager> {
 				//这是UI线程
 				int status = data ["status"].AsInt;
 				if (status == 0) {
-					string name = data ["name"].Value;
-					UnitySingleton<GameManager>.Instance.PlayerName = name;
+					UnitySingleton<GameManager>.Instance.PlayerName = data ["name"].Value;
 				}
 
 			});
@@ -969,7 +963,7 @@ public class NetworkManager : Singleton<NetworkManager> {
 						UnitySingleton<GameManager>.Instance.Toplist.Clear ();
 						foreach (JSONNode item in toplist.Childs) {
 							TopUser user = new TopUser ();
-							user.name = (string)item ["name"];
+							user.name = item ["name"];
 							user.cups = item ["cups"].AsInt;
 							UnitySingleton<GameManager>.Instance.Toplist.Add (user);
 						}
@@ -1026,15 +1020,11 @@ public class NetworkManager : Singleton<NetworkManager> {
 					UnitySingleton<GameManager>.Instance.GiftboxTime = data ["giftbox_time"].AsInt;
 					UnitySingleton<GameManager>.Instance.tempGiftboxTime = data ["giftbox_time"].AsInt;
 					int noGift = data ["nogift"].AsInt;
-					int gold = data ["gold"].AsInt;
-					int diamond = data ["diamond"].AsInt;
-					int prize_gold = data ["prize_gold"].AsInt;
-					int prize_diamond = data ["prize_diamond"].AsInt;
 					UnitySingleton<GameManager>.Instance.noGift = noGift;
-					UnitySingleton<GameManager>.Instance.PlayerGolds = gold;
-					UnitySingleton<GameManager>.Instance.PlayerDiamonds = diamond;
-					UnitySingleton<GameManager>.Instance.GiftGold = prize_gold;
-					UnitySingleton<GameManager>.Instance.GiftDiamond = prize_diamond;
+					UnitySingleton<GameManager>.Instance.PlayerGolds = data ["gold"].AsInt;
+					UnitySingleton<GameManager>.Instance.PlayerDiamonds = data ["diamond"].AsInt;
+					UnitySingleton<GameManager>.Instance.GiftGold = data ["prize_gold"].AsInt;
+					UnitySingleton<GameManager>.Instance.GiftDiamond = data ["prize_diamond"].AsInt;
 					if (noGift == 0) {
 						EventManager.TriggerEvent (EventManager.UserInfoEvent);
 					}
@@ -1085,7 +1075,6 @@ public class NetworkManager : Singleton<NetworkManager> {
 				//这是UI线程
 				int status = data ["status"].AsInt;
 				if (status == 0) {
-					int price = data ["price"].AsInt;
 					UnitySingleton<GameManager>.Instance.PlayerGolds = data ["gold"].AsInt;
 					EventManager.TriggerEvent (EventManager.SaleEquipmentEvent);
 				}
@@ -1132,7 +1121,6 @@ public class NetworkManager : Singleton<NetworkManager> {
 				//这是UI线程
 				int status = data ["status"].AsInt;
 				if (status == 0) {
-					int price = data ["price"].AsInt;
 					UnitySingleton<GameManager>.Instance.PlayerGolds = data ["gold"].AsInt;
 					EventManager.TriggerEvent (EventManager.EquipmentLvUpEvent);
 				}
