@@ -113,14 +113,14 @@ public class Equipment
     public void Creat()
     {
         // Star level spread around the player level: 7% +2, 16% +1, 45% equal, 22% -1, 10% -2.
-        float temp = Random.value;
-        if (temp < 0.07)
+        float roll = Random.value;
+        if (roll < 0.07)
             this.StarLv = UnitySingleton<PlayerInfo>.Instance.Lv + 2;
-        else if (temp < 0.23)
+        else if (roll < 0.23)
             this.StarLv = UnitySingleton<PlayerInfo>.Instance.Lv + 1;
-        else if (temp < 0.68)
+        else if (roll < 0.68)
             this.StarLv = UnitySingleton<PlayerInfo>.Instance.Lv;
-        else if (temp < 0.9)
+        else if (roll < 0.9)
             this.StarLv = UnitySingleton<PlayerInfo>.Instance.Lv - 1;
         else
             this.StarLv = UnitySingleton<PlayerInfo>.Instance.Lv - 2;
@@ -131,59 +131,59 @@ public class Equipment
         //星级生成
 
         //类型
-        temp = Random.value;
-        if (temp < 0.25)
+        roll = Random.value;
+        if (roll < 0.25)
             this.equipmentType = EquipmentType.Helmet;
-        else if (temp < 0.5)
+        else if (roll < 0.5)
             this.equipmentType = EquipmentType.Armor;
-        else if (temp < 0.75)
+        else if (roll < 0.75)
             this.equipmentType = EquipmentType.Glove;
         else
             this.equipmentType = EquipmentType.Shoes;
 
-        temp = Random.value;
+        roll = Random.value;
         // Rarity odds: 3% for 3, 5% for 2, 20% for 1, 72% for 0.
-        if (temp < 0.03)
+        if (roll < 0.03)
             this.Rarity = 3;
-        else if (temp < 0.08)
+        else if (roll < 0.08)
             this.Rarity = 2;
-        else if (temp < 0.28)
+        else if (roll < 0.28)
             this.Rarity = 1;
         else
             this.Rarity = 0;
 
         // Each attribute ID in the chosen list has an equal share of the [0,1) roll.
         float averageValue = 1f / EquipmentValue.equipID[(int)this.equipmentType][this.Rarity].Length;
-        temp = Random.value;
-        int tempI = 0;
-        float tempF = 0;
-        this.AttributeID = EquipmentValue.equipID[(int)this.equipmentType][this.Rarity][tempI];
+        roll = Random.value;
+        int index = 0;
+        float covered = 0;
+        this.AttributeID = EquipmentValue.equipID[(int)this.equipmentType][this.Rarity][index];
         // The loop walks from the end of the range downward. The last entry it visits stays
-        // picked, so a lower temp selects a later ID.
-        while (temp < (1 - tempF))
+        // picked, so a lower roll selects a later ID.
+        while (roll < (1 - covered))
         {
-            this.AttributeID = EquipmentValue.equipID[(int)this.equipmentType][this.Rarity][tempI];
-            tempI++;
-            tempF += averageValue;
+            this.AttributeID = EquipmentValue.equipID[(int)this.equipmentType][this.Rarity][index];
+            index++;
+            covered += averageValue;
         }
-        int[] tempA = new int[6];
-        int tidI = 100000;
-        int tidA = this.AttributeID;
+        int[] digits = new int[6];
+        int place = 100000;
+        int rest = this.AttributeID;
 
         // Split the six-digit ID into six digits, highest first. For example, 602001 gives
         // 6,0,2,0,0,1 for health, attack, defense, crit, move speed and dodge.
         for (int i = 5; i >= 0; i--)
         {
-            tempA[5 - i] = (int)(tidA / tidI);
-            tidA = tidA - tempA[5 - i] * tidI;
-            tidI = tidI / 10;
+            digits[5 - i] = rest / place;
+            rest = rest - digits[5 - i] * place;
+            place = place / 10;
         }
-        this.Health = (tempA[0] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.1f);
-        this.Attack = (tempA[1] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.1f);
-        this.Defense = (tempA[2] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 3);
-        this.Crit = (tempA[3] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.01f);
-        this.MoveSpeed = (tempA[4] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.025f);
-        this.Dodge = (tempA[5] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.01f);
+        this.Health = (digits[0] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.1f);
+        this.Attack = (digits[1] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.1f);
+        this.Defense = (digits[2] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 3);
+        this.Crit = (digits[3] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.01f);
+        this.MoveSpeed = (digits[4] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.025f);
+        this.Dodge = (digits[5] * 0.25f) * (EquipmentValue.StarLvAValue[this.StarLv - 1] * 0.01f);
         // Starting experience depends only on star level: at 1 star it is 10.
         this.Exp = Convert.ToInt32(EquipmentValue.StarLvExpValue[this.StarLv - 1] * 10);
     }
