@@ -67,8 +67,7 @@ public class AdManager : MonoBehaviour
     {
 
         //전면광고 아이디
-        string adUnitId;
-        adUnitId = "YOUR_ADMOB_INTERSTITIAL_AD_UNIT_ID";
+        string adUnitId = "YOUR_ADMOB_INTERSTITIAL_AD_UNIT_ID";
         // Clean up interstitial ad before creating a new one.
         if (this.interstitial != null)
         {
@@ -97,8 +96,7 @@ public class AdManager : MonoBehaviour
     public void RequestRewardVideo()
     {
        
-        string adUnitId;
-        adUnitId = "YOUR_ADMOB_REWARDED_AD_UNIT_ID";
+        string adUnitId = "YOUR_ADMOB_REWARDED_AD_UNIT_ID";
 
         RewardBasedVideoAd rewardBasedVideo = RewardBasedVideoAd.Instance;
 

@@ -87,16 +87,16 @@ public class EventManager : MonoBehaviour
     //如果是屏蔽事件为 为【true】
     public static bool IsBlockEvent()
     {
-        bool flag = false;
+        bool isBlock = false;
         if (UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject != null)
         {
             // Requires a selected UI object. Only the Joystick tag counts as blocking.
             if (UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.tag == "Joystick")//如果选中的是摇杆  屏蔽事件
             {
-                flag = true;
+                isBlock = true;
             }
         }
-        return flag;
+        return isBlock;
     }
 
     public static string UserInfoEvent = "UserInfo";                //用户信息更新

@@ -36,7 +36,7 @@ public class IceOffsetBehaviour : MonoBehaviour {
         int count = mesh.triangles.Length;
         if (count < 1000) { // 精度1
             if (count > 500) {  // 精度2
-                zboffset.MaxFloat = (float)count / 1000.0f - 0.5f;
+                zboffset.MaxFloat = count / 1000.0f - 0.5f;
             } else {  // 精度3
                 zboffset.MaxFloat = 0;
             }

@@ -109,9 +109,8 @@ public class JoyStick :MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
         // The axes therefore get the raw displacement, with no clamp or scaling: a knob 30 units
         // right gives 30.
         Vector2 move = origin - Rtransform.anchoredPosition;
-        Vector3 dire = new Vector3(move.x, move.y, 0);
 
-        UpdateVirtualAxes(dire);
+        UpdateVirtualAxes(new Vector3(move.x, move.y, 0));
 
 
     }
@@ -121,16 +120,15 @@ public class JoyStick :MonoBehaviour, IPointerDownHandler, IPointerUpHandler, ID
 
     private void UpdateVirtualAxes(Vector3 value)
     {
-            var delta = value;
         if (m_UseX)
         {
-                m_HorizontalVirtualAxis.Update(-delta.x);
+                m_HorizontalVirtualAxis.Update(-value.x);
 
         }
 
         if (m_UseY)
         {
-            m_VerticalVirtualAxis.Update(-delta.y);
+            m_VerticalVirtualAxis.Update(-value.y);
         }
 
 

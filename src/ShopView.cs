@@ -25,9 +25,9 @@ public class ShopView : MonoBehaviour
 	public UnityEngine.UI.Scrollbar SH;
 	public Transform ScrollView;
 	
-    private Vector3 ChestButtonLoPS1;
-	private Vector3 CoinButtonLoPS1;
-	private Vector3 DiamButtonLoPS1;
+    private Vector3 ChestButtonLocalPos;
+	private Vector3 CoinButtonLocalPos;
+	private Vector3 DiamondButtonLocalPos;
 
 	private bool isLoad;
 	private bool isNetWorking;
@@ -51,12 +51,12 @@ public class ShopView : MonoBehaviour
 
 	void Start()
 	{
-		animator = transform.gameObject.transform.GetComponent<Animator>();
+		animator = GetComponent<Animator>();
         // Local positions are cached once so a button can be put back in place after it returns to
         // its home parent.
-        ChestButtonLoPS1 = ChestButton.transform.localPosition;
-		CoinButtonLoPS1 = CoinButton.transform.localPosition;
-		DiamButtonLoPS1 = DiamondButton.transform.localPosition;
+        ChestButtonLocalPos = ChestButton.transform.localPosition;
+		CoinButtonLocalPos = CoinButton.transform.localPosition;
+		DiamondButtonLocalPos = DiamondButton.transform.localPosition;
 		   
 
     }
@@ -96,7 +96,7 @@ public class ShopView : MonoBehaviour
 		}else
 		{
 			ChestButton.transform.parent = ScrollView;
-			ChestButton.transform.localPosition = ChestButtonLoPS1;
+			ChestButton.transform.localPosition = ChestButtonLocalPos;
 		}
 
         // Exact 0.31 takes the last branch. Values up to 0.63 take this one, so only 0.63 and
@@ -104,7 +104,7 @@ public class ShopView : MonoBehaviour
         if (SH.value > 0.31f && SH.value < 0.63f)
 		{
 			CoinButton.transform.parent = ScrollView;
-			CoinButton.transform.localPosition = ChestButtonLoPS1;
+			CoinButton.transform.localPosition = ChestButtonLocalPos;
 		}
 		else if (SH.value > 0.629f)
 		{
@@ -112,16 +112,16 @@ public class ShopView : MonoBehaviour
 		}else
 		{
 			CoinButton.transform.parent = Coin1.transform;
-			CoinButton.transform.localPosition = CoinButtonLoPS1;
+			CoinButton.transform.localPosition = CoinButtonLocalPos;
 		}
 		if(SH.value > 0.73f)
 		{
 			DiamondButton.transform.parent = ScrollView;
-			DiamondButton.transform.localPosition = ChestButtonLoPS1;
+			DiamondButton.transform.localPosition = ChestButtonLocalPos;
 		}else
 		{
 			DiamondButton.transform.parent = Diamond1.transform;
-			DiamondButton.transform.localPosition = DiamButtonLoPS1;
+			DiamondButton.transform.localPosition = DiamondButtonLocalPos;
 		}
 	}
 

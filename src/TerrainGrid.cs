@@ -176,7 +176,7 @@ public class TerrainGrid : MonoBehaviour
         {
             return;
         }
-        List<Vector2> centerCell = new List<Vector2>();
+        List<Vector2> centerCell;
         if ( gridID == 0)
         {
             centerCell= centerCellRed;

@@ -27,8 +27,8 @@ public class ViewManager : MonoBehaviour
 	void Start()
 	{
 		//调整分辨率的比列
-		float Designof = Mathf.Abs((float)Screen.width / (float)Screen.height - 1.3333334f);
-		if (Designof < 0.001)
+		float aspectOffset = Mathf.Abs((float)Screen.width / Screen.height - 1.3333334f);
+		if (aspectOffset < 0.001)
 		{
 			transform.GetComponent<UnityEngine.UI.CanvasScaler>().matchWidthOrHeight = 0;
 		}
