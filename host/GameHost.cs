@@ -46,7 +46,7 @@ namespace Host
         }
 
         /// <summary>
-        /// Carries out one command line (see README / PLAN.md "The start") and returns its output.
+        /// Carries out one command line (see the README) and returns its output.
         /// </summary>
         public string Execute(string commandLine)
         {

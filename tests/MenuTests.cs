@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class MenuJobsTests
+    public class MenuTests
     {
         static bool Shown(GameHost g, string path)
         {
